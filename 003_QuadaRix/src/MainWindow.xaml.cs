@@ -811,7 +811,7 @@ namespace QuadaRix
             AuftRename.IsEnabled = true;
         }
 
-        public void myButtonDeaktivate(Microsoft.Windows.Controls.Ribbon.RibbonButton btnRibbon)
+        public void myButtonDeaktivate(System.Windows.Controls.Ribbon.RibbonButton btnRibbon)
         {
             myButtonAktivate();
             if (btnRibbon == null)

@@ -85,7 +85,8 @@ namespace melnotia.Container
             {
                 // The DAO engine COM object is always released. Database and recordset are closed
                 // only on the success path.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(dbEngine);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(dbEngine))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(dbEngine);
                 dbEngine = null;
             }
 

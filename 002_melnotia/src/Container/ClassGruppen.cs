@@ -12,7 +12,7 @@ namespace melnotia.Container
     /// </summary>
     class ClassGruppen : ClassListLog
     {
-        private evletor.ClassMyLib myLib = new evletor.ClassMyLib();
+        private gh_lib.ClassMyLib myLib = new gh_lib.ClassMyLib();
         public ClassGruppen() : base()
         {
  
@@ -72,9 +72,9 @@ namespace melnotia.Container
                     String strSql = this.mySqlInsert(ref s1);
 
 
-                    if (evletor.ClassMyLib.myRC.SQL_INSERTED != (
+                    if (gh_lib.ClassMyLib.myRC.SQL_INSERTED != (
                         this.myLib.doDbUpdate(fcon, tran, Class_Sql_Gruppen.getSqlQry(), strSql,
-                            evletor.ClassMyLib.mySQLfunction.INSERT_DEFAULT, ref LastError)))
+                            gh_lib.ClassMyLib.mySQLfunction.INSERT_DEFAULT, ref LastError)))
                     {
                         // Any failure ends the loop; rows already inserted remain in the open
                         // transaction until the caller rolls back.
@@ -145,9 +145,9 @@ namespace melnotia.Container
 
 				// The delete must succeed before anything is inserted; otherwise old and new rows
 				// would be mixed.
-				if (evletor.ClassMyLib.myRC.SQL_SUCCESS != (
+				if (gh_lib.ClassMyLib.myRC.SQL_SUCCESS != (
 					this.myLib.doDbUpdate(fcon, tran, Class_Sql_Gruppen.getSqlQry(), strSqlDel,
-						evletor.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error)))
+						gh_lib.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error)))
 				{
 					tran.Rollback();
 

@@ -26,7 +26,7 @@ namespace melnotia.Container
         {
             try
             {
-                evletor.ClassMyLib myLib = new evletor.ClassMyLib();
+                gh_lib.ClassMyLib myLib = new gh_lib.ClassMyLib();
 
                 ClassEinstellungen.s_tabelle_in_db tabelle_in_db =
 					list_tabelle_in_db.Find(item => item.strNameTabelle == "Kostenstellen");

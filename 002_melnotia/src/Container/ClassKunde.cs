@@ -27,7 +27,7 @@ namespace melnotia.Container
 			ClassBulkImport bulk = new ClassBulkImport();
 			try
 			{
-				evletor.ClassMyLib myLib = new evletor.ClassMyLib();
+				gh_lib.ClassMyLib myLib = new gh_lib.ClassMyLib();
 
 
 				de = ClassCreateConnections.doCreateConnDbAccess(strDbDateiQuadarix,
@@ -36,7 +36,7 @@ namespace melnotia.Container
 
 				ClassEinstellungen.s_tabelle_in_db tabelle_in_db =
 					list_tabelle_in_db.Find(item => item.strNameTabelle == "Adressen");
-				evletor.ClassMyLib.myRC rc;
+				gh_lib.ClassMyLib.myRC rc;
 
 				ClassEinstellungen.s_db_datei db_datei =
 					list_db_dateien.Find(item => item.strDbName == tabelle_in_db.strDbName);
@@ -50,9 +50,9 @@ namespace melnotia.Container
 				// Delete Kundenstamm
 				String strSqlDelSatz = Class_Sql_Kunde.getSqlDelete();
 				rc = myLib.doDbUpdate(de, tran, Class_Sql_Kunde.getSqlQry(), strSqlDelSatz,
-					evletor.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL);
+					gh_lib.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL);
 
-				if (rc != evletor.ClassMyLib.myRC.SQL_SUCCESS)
+				if (rc != gh_lib.ClassMyLib.myRC.SQL_SUCCESS)
 				{
 					tran.Rollback();
 

@@ -28,7 +28,7 @@ namespace melnotia.Container
 			ClassBulkImport bulk = new ClassBulkImport();
 			try
 			{
-				evletor.ClassMyLib myLib = new evletor.ClassMyLib();
+				gh_lib.ClassMyLib myLib = new gh_lib.ClassMyLib();
 
 
 				de = ClassCreateConnections.doCreateConnDbAccess(strDbDateiQuadarix,
@@ -37,7 +37,7 @@ namespace melnotia.Container
 
 				ClassEinstellungen.s_tabelle_in_db tabelle_in_db =
 					list_tabelle_in_db.Find(item => item.strNameTabelle == "Personal");
-				evletor.ClassMyLib.myRC rc;
+				gh_lib.ClassMyLib.myRC rc;
 
 				ClassEinstellungen.s_db_datei db_datei =
 					list_db_dateien.Find(item => item.strDbName == tabelle_in_db.strDbName);
@@ -55,23 +55,23 @@ namespace melnotia.Container
 				// Hour rows are deleted first and employees last, so no hour rows ever point to a
 				// removed employee; the three deletes succeed or fail together.
 				rc = myLib.doDbUpdate(de, tran, Class_Sql_StdMitarbeiter.getSqlQry(), strSqlDelSatz,
-					evletor.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error);
+					gh_lib.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error);
 
 				// Delete Stunden je Auftrag
-				if (rc == evletor.ClassMyLib.myRC.SQL_SUCCESS)
+				if (rc == gh_lib.ClassMyLib.myRC.SQL_SUCCESS)
 				{
 					strSqlDelSatz = Class_Sql_StdAuftrag.getSqlDelete();
 					rc = myLib.doDbUpdate(de, tran, Class_Sql_StdAuftrag.getSqlQry(), strSqlDelSatz,
-						evletor.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error);
+						gh_lib.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error);
 				}
 
 
 				// Delete Mitarbeiter
-				if (rc == evletor.ClassMyLib.myRC.SQL_SUCCESS)
+				if (rc == gh_lib.ClassMyLib.myRC.SQL_SUCCESS)
 				{
 					strSqlDelSatz = Class_Sql_Mitarbeiter.getSqlDelete();
 					rc = myLib.doDbUpdate(de, tran, Class_Sql_Mitarbeiter.getSqlQry(), strSqlDelSatz,
-						evletor.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error);
+						gh_lib.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL, ref last_error);
 				}
 				else
 				{
@@ -81,7 +81,7 @@ namespace melnotia.Container
 				}
 
 
-				if (rc == evletor.ClassMyLib.myRC.SQL_SUCCESS)
+				if (rc == gh_lib.ClassMyLib.myRC.SQL_SUCCESS)
 				{
 					tran.Commit();
 				}

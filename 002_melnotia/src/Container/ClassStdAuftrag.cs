@@ -29,7 +29,7 @@ namespace melnotia.Container
 			ClassBulkImport bulk = new ClassBulkImport();
 			try
 			{
-				evletor.ClassMyLib myLib = new evletor.ClassMyLib();
+				gh_lib.ClassMyLib myLib = new gh_lib.ClassMyLib();
 
 				de = ClassCreateConnections.doCreateConnDbAccess(strDbDateiQuadarix,
 					ClassCreateConnections.myEnumProvider.ole_db_4);
@@ -72,28 +72,28 @@ namespace melnotia.Container
 				String strSql = Class_Sql_StdZettel.getSqlStunden(strTabelleAuftrag, strTabelleStunden, strDbStundenDatei, strDbMaDatei);
 				dt = myLib.doFillDataTable(con, strSql);
 
-				evletor.ClassMyLib.myRC rc;
+				gh_lib.ClassMyLib.myRC rc;
 				// Delete Mitarbeiter
 				String strSqlDelSatz = Class_Sql_Mitarbeiter.getSqlDelete();
 				// This clears the employee table, then the hour table, and commits both together.
 				// It should therefore run before ClassMitarbeiter reloads TMa, or TMa ends up
 				// empty.
 				rc = myLib.doDbUpdate(de, tran, Class_Sql_Mitarbeiter.getSqlQry(), strSqlDelSatz,
-					evletor.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL);
+					gh_lib.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL);
 
 				// Delete Stunden von Mitarbeiter
-				if (rc == evletor.ClassMyLib.myRC.SQL_SUCCESS)
+				if (rc == gh_lib.ClassMyLib.myRC.SQL_SUCCESS)
 				{
 					strSqlDelSatz = Class_Sql_StdZettel.getSqlDelete();
 					rc = myLib.doDbUpdate(de, tran, Class_Sql_StdZettel.getSqlQry(), strSqlDelSatz,
-						evletor.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL);
-					if (rc == evletor.ClassMyLib.myRC.SQL_SUCCESS)
+						gh_lib.ClassMyLib.mySQLfunction.INSERT_AFTER_DEL);
+					if (rc == gh_lib.ClassMyLib.myRC.SQL_SUCCESS)
 					{
 						tran.Commit();
 					}
 				}
 
-				if (rc != evletor.ClassMyLib.myRC.SQL_SUCCESS)
+				if (rc != gh_lib.ClassMyLib.myRC.SQL_SUCCESS)
 				{
 					tran.Rollback();
 

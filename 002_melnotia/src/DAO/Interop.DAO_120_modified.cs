@@ -88,5 +88,107 @@ namespace DAO
         [DispId(168)]
         void Update([Optional] [In] [DefaultParameterValue(1)] int UpdateType, [Optional] [DefaultParameterValue(false)] [In] bool Force);
     }
+    [TypeIdentifier]
+    [Guid("0000000A-0000-0010-8000-00AA006D2EA4")]
+    [ComImport]
+    public interface _DAO
+    {
+    }
+
+    [TypeIdentifier]
+    [Guid("000000A2-0000-0010-8000-00AA006D2EA4")]
+    [ComImport]
+    public interface _DynaCollection
+    {
+    }
+
+    [TypeIdentifier]
+    [Guid("0000004B-0000-0010-8000-00AA006D2EA4")]
+    [ComImport]
+    public interface TableDefs : _DynaCollection
+    {
+    }
+
+    [TypeIdentifier]
+    [Guid("0000000D-0000-0010-8000-00AA006D2EA4")]
+    [ComImport]
+    public interface Workspaces
+    {
+    }
+
+    [DefaultMember("Value")]
+    [TypeIdentifier]
+    [Guid("00000051-0000-0010-8000-00AA006D2EA4")]
+    [ComImport]
+    public interface Field : _DAO
+    {
+        /// <summary>
+        /// DispId 0 makes Value the default member, matching DefaultMember.
+        /// </summary>
+        [DispId(0)]
+        object Value
+        {
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [DispId(0)]
+            [return: MarshalAs(UnmanagedType.Struct)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [DispId(0)]
+            [param: In]
+            [param: MarshalAs(UnmanagedType.Struct)]
+            set;
+        }
+    }
+
+    [DefaultMember("Workspaces")]
+    [TypeIdentifier]
+    [Guid("00000021-0000-0010-8000-00AA006D2EA4")]
+    [ComImport]
+    public interface _DBEngine : _DAO
+    {
+        [DispId(0)]
+        Workspaces Workspaces
+        {
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [DispId(0)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        /// <summary>
+        /// Options, ReadOnly and Connect are optional VARIANTs and may be omitted.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.Interface)]
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [DispId(1610809358)]
+        Database OpenDatabase([In] [MarshalAs(UnmanagedType.BStr)] string Name, [In] [MarshalAs(UnmanagedType.Struct)] [Optional] object Options, [Optional] [In] [MarshalAs(UnmanagedType.Struct)] object ReadOnly, [MarshalAs(UnmanagedType.Struct)] [Optional] [In] object Connect);
+    }
+
+    /// <summary>
+    /// The creatable engine. new DBEngine() makes a DBEngineClass: on Windows the DAO COM class
+    /// (CLSID 00000100-...), elsewhere the stand-in from stubs/DAO.
+    /// </summary>
+    [CoClass(typeof(DBEngineClass))]
+    [Guid("00000021-0000-0010-8000-00AA006D2EA4")]
+    [ComImport]
+    public interface DBEngine : _DBEngine
+    {
+    }
+
+#if !ACCESS_STUB
+    [Guid("00000100-0000-0010-8000-00AA006D2EA4")]
+    [ClassInterface(ClassInterfaceType.None)]
+    [ComImport]
+    public class DBEngineClass
+    {
+    }
+#endif
+
+    public enum UpdateTypeEnum
+    {
+        dbUpdateRegular = 1,
+        dbUpdateBatch = 4,
+        dbUpdateCurrentRecord = 2
+    }
     #pragma warning restore 1591
 }
