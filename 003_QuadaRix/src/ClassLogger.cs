@@ -9,7 +9,6 @@ using System.Windows;
 
 using QuadaRix.Info;
 using System.Collections.Generic;
-using hv;
 using System.Diagnostics;
 using QuadaRix.Allgemein;
 

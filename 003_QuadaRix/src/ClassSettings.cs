@@ -813,7 +813,7 @@ namespace QuadaRix
                 // The same ClassBerechtigung instance is used for both licence checks below.
                 ClassBerechtigung db = new ClassBerechtigung();
 
-                if (db.istLitusLizenzBerichtMaStundenJa())
+                if (db.istTalribexLizenzBerichtMaStundenJa())
                 {
                     stOption.strInfoText = "Unbegrenzt. Der Bericht ist Lizenziert.";
                 }
@@ -830,8 +830,8 @@ namespace QuadaRix
                         // DateTime.Parse uses the current culture; a stored date written under a
                         // different culture can throw here, and the catch then adds an error row
                         // instead of the remaining options. Example: a start of 01.03. plus
-                        // iLitusLizenzTageFrei days gives the shown end date.
-                        DateTime dDummy = DateTime.Parse(strInfo).AddDays(ClassKonstanten.iLitusLizenzTageFrei);
+                        // iTalribexLizenzTageFrei days gives the shown end date.
+                        DateTime dDummy = DateTime.Parse(strInfo).AddDays(ClassKonstanten.iTalribexLizenzTageFrei);
                         stOption.strInfoText = dDummy.ToShortDateString();
                     }
                 }
@@ -840,7 +840,7 @@ namespace QuadaRix
 
                 stOption.strInfoName = "Monatsbericht - Funktion zur Auswahl mehrere Mitarbeiter ist lizenziert\t: ";
 
-                if ( db.istLitusLizenzMonatsberichtMaMultipleAuswahlJa() )
+                if ( db.istTalribexLizenzMonatsberichtMaMultipleAuswahlJa() )
                 {
                     stOption.strInfoText = "J";
                 }

@@ -499,7 +499,7 @@ namespace QuadaRix
                 if (bNeu)
                 {
                     ClassBerechtigung berechtigung = new ClassBerechtigung();
-                    if (berechtigung.istSolteriaSchnittstelle())
+                    if (berechtigung.istVaillantSchnittstelle())
                     {
                         myKorfhageImport();
                         return;
@@ -1245,7 +1245,7 @@ namespace QuadaRix
                 }
                 else
                 {
-                    if (classBerechtigung.istSolteriaSchnittstelle())
+                    if (classBerechtigung.istVaillantSchnittstelle())
                     {
                         myKorfhageImport();
                         return;
@@ -1408,7 +1408,7 @@ namespace QuadaRix
                         break;
                     case Key.F6:
                         ClassBerechtigung berechtigung = new ClassBerechtigung();
-                        if (berechtigung.istSolteriaSchnittstelle())
+                        if (berechtigung.istVaillantSchnittstelle())
                         {
                             myKorfhageImport();
                             return;

@@ -8,8 +8,6 @@ using Microsoft.Win32;
 using System.Printing;
 
 using QuadaRix;
-using liz;
-using liz.WPF;
 
 
 namespace QuadaRix.Berichte

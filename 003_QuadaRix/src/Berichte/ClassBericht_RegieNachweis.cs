@@ -97,7 +97,7 @@ namespace QuadaRix.Berichte
 
         private TableRow myGetRow_NameMandant(int nrColumns)
         {
-            QuadaRix.Container.ClassMandant cMandant = new QuadaRix.Container.ClassMandant();
+            QuadaRix.ClassMandant cMandant = new QuadaRix.ClassMandant();
             string strName = cMandant.myGetName() + ", " +  cMandant.myGetAdresse();
 
             TableRow row = new TableRow()

@@ -71,7 +71,7 @@ namespace QuadaRix.Berichte
             strSql.Append(" AND ");// AND
             strSql.Append(Class_Sql_SollIst.get_SollIst_where_produktiv(strAftTabName));
             // Sortierung
-            if (sParam.ESollIst_Sortierung == ClassBericht_Parameter.e_sort_soll_ist.enu_sort_auft_nr)
+            if (sParam.ESollIst_Sortierung == ClassBericht_Parameter.e_sort_soll_ist.enu_sort_auftnr)
                 {
                 strSql.Append(Class_Sql_SollIst.get_SollIst_order_by(strAftTabName + ".AftNr"));
                 }

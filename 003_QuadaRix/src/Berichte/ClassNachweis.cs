@@ -9,7 +9,6 @@ using gh_lib;
 using QuadaRix.Allgemein;
 using QuadaRix.db;
 using QuadaRix.SQL;
-using QuadaRix.Zeiten;
 
 namespace QuadaRix.Berichte {
     #region Nachweise Ärzte, VDC

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using QuadaRix.Allgemein;
-using static QuadaRix.Allgemein.ClassFm;
+using static QuadaRix.ClassFm;
 
 namespace QuadaRix.Berichte
 {

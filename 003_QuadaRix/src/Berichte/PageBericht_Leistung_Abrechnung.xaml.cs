@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using QuadaRix.Allgemein;
-using static QuadaRix.Allgemein.ClassFm;
+using static QuadaRix.ClassFm;
 using System.Windows;
 using static QuadaRix.Berichte.ClassBericht_Parameter;
 using System.Windows.Documents;

@@ -5,7 +5,6 @@ using System.Data;
 using System.Reflection;
 using QuadaRix.Allgemein;
 using QuadaRix.db;
-using QuadaRix.Report;
 using QuadaRix.SQL;
 using static gh_lib.ClassMyLib;
 

@@ -108,9 +108,9 @@ namespace QuadaRix.Container
                 QuadaRix.SQL.Class_Sql_Berechtigung.s_lizenzDaten lizenzDaten = myReadXml(strLizenzNr, xmlFileName);
 
 
-                List<QuadaRix.Container.ClassBerechtigung.s_KeyBerechtigung> keyBerechtigungListe = new List<Container.ClassBerechtigung.s_KeyBerechtigung>();
-                QuadaRix.Container.ClassBerechtigung.s_KeyBerechtigung keyBerechtigung;
-                keyBerechtigung = new Container.ClassBerechtigung.s_KeyBerechtigung();
+                List<QuadaRix.ClassBerechtigung.s_KeyBerechtigung> keyBerechtigungListe = new List<ClassBerechtigung.s_KeyBerechtigung>();
+                QuadaRix.ClassBerechtigung.s_KeyBerechtigung keyBerechtigung;
+                keyBerechtigung = new ClassBerechtigung.s_KeyBerechtigung();
 
                 keyBerechtigung.keyID = 80001;
                 keyBerechtigung.strKeyData = lizenzDaten.strLizenzAb;
@@ -186,8 +186,8 @@ namespace QuadaRix.Container
         {
             try
             {
-                QuadaRix.Container.ClassBerechtigung.s_KeyBerechtigung keyBerechtigung;
-                keyBerechtigung = new Container.ClassBerechtigung.s_KeyBerechtigung();
+                QuadaRix.ClassBerechtigung.s_KeyBerechtigung keyBerechtigung;
+                keyBerechtigung = new ClassBerechtigung.s_KeyBerechtigung();
 
                 keyBerechtigung.keyID = 80002;
                 DateTime today = DateTime.Now;

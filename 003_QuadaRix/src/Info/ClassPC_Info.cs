@@ -76,7 +76,7 @@ namespace QuadaRix.Info
                 { /* die Lizenz ist möglicherweise nicht auf dem PC vorhanden */
                     sInfo.strInfoName = "Gültigkeit\t\t: ";
                     ClassLizenzVerwaltung cLiz = new ClassLizenzVerwaltung();
-                    if (cLiz.isLizenKeyGueltig() == ClassLizenzVerwaltung.enumErgebnisIsLizenzGueltig.success)
+                    if (cLiz.isLizenKeyGueltig() == ClassLizenzVerwaltung.enumLizenzInfo.enuLizenzOK)
                     {
                         cLiz.isProbeLizenz(out sInfo.strInfoText);
                         if (!string.IsNullOrEmpty(sInfo.strInfoText))

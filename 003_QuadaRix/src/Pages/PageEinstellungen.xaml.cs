@@ -1,4 +1,3 @@
-using gh_korfhage;
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using WPF.MDI;
 using gh_lib;
 
 namespace QuadaRix.SQL
@@ -970,7 +969,7 @@ namespace QuadaRix.SQL
          sbSQL.Append(Class_Sql_StdWeb.kFLD_HZtDt);
          sbSQL.Append(", ");
          sbSQL.Append("count(*) as ");
-         sbSQL.Append(Class_Sql_StdWeb.kEintraege);
+         sbSQL.Append(Class_Sql_StdWeb.kEINTRAEGE);
 
          sbSQL.Append(", ");
          sbSQL.Append("SUM(");
@@ -982,20 +981,20 @@ namespace QuadaRix.SQL
          sbSQL.Append(kTAB_MITARBEITER);
          // INNER JOIN drops employees without any matching web entry.
          sbSQL.Append(" INNER JOIN ");
-         sbSQL.Append(Class_Sql_StdWeb.kTAB_STDWEB);
+         sbSQL.Append(Class_Sql_StdWeb.kTAB_STD_ZETTEL_WEB);
          sbSQL.Append(" ON ");
          sbSQL.Append(kFLD_MaNr);
          sbSQL.Append(" = ");
          sbSQL.Append(Class_Sql_StdWeb.kFLD_HZtMaNr);
 
          sbSQL.Append(" WHERE ");
-         sbSQL.Append(Class_Sql_StdWeb.kStatus);
+         sbSQL.Append(Class_Sql_StdWeb.kSTATUS);
          sbSQL.Append(" = '");
          // The status is stored as the enum member name, so renaming these enum members changes
          // which rows match.
          sbSQL.Append(Class_Sql_StdWeb.enumStatus.Neu_0.ToString());
          sbSQL.Append("' OR ");
-         sbSQL.Append(Class_Sql_StdWeb.kStatus);
+         sbSQL.Append(Class_Sql_StdWeb.kSTATUS);
          sbSQL.Append(" = '");
          sbSQL.Append(Class_Sql_StdWeb.enumStatus.Bearbeitung_1.ToString());
          sbSQL.Append("' ");

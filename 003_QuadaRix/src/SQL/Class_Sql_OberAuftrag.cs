@@ -117,11 +117,11 @@ namespace QuadaRix.SQL {
             qry.Append(kFLD_OberAftNr);
             qry.Append(", " + kFLD_AftBz);
             qry.Append(", " + kFLD_AftKndNr);
-            qry.Append(", " + Class_Sql_Kunde.kFLD_KndNNm_Name);
-            qry.Append(", " + Class_Sql_Kunde.kFLD_KndVNm_VName);
-            qry.Append(" from " + Class_Sql_Kunde.kTAB_NAME_Kunde);
+            qry.Append(", " + Class_Sql_Kunde.kFLD_KndNNm);
+            qry.Append(", " + Class_Sql_Kunde.kFLD_KndVNm);
+            qry.Append(" from " + Class_Sql_Kunde.kTAB_KUNDE);
             qry.Append(" INNER JOIN " + kTAB_OBER_AUFTRAG);
-            qry.Append(" ON " + Class_Sql_Kunde.kFLD_KndNr_Nr + "=" + kFLD_AftKndNr);
+            qry.Append(" ON " + Class_Sql_Kunde.kFLD_KndNr + "=" + kFLD_AftKndNr);
             return qry.ToString();
         }
 
@@ -228,7 +228,7 @@ namespace QuadaRix.SQL {
         public static string getSqlAlterAddForeignKeyKdNr() {
             StringBuilder qry = new StringBuilder("ALTER TABLE " + kTAB_OBER_AUFTRAG);
             qry.Append(" ADD CONSTRAINT fkKunde FOREIGN KEY (" + kAftKndNr);
-            qry.Append(") REFERENCES " + Class_Sql_Kunde.kTAB_NAME_Kunde);
+            qry.Append(") REFERENCES " + Class_Sql_Kunde.kTAB_KUNDE);
             qry.Append(" (" + "KndNr" + ")");
             return qry.ToString();
         }

@@ -51,8 +51,8 @@ namespace QuadaRix.SQL {
             }
             StringBuilder qry = new StringBuilder("SELECT ");
             qry.Append(strFld_AuftNr + ", ");
-            qry.Append(Class_Sql_Kunde.kFLD_KndNNm_Name + ", ");
-            qry.Append(Class_Sql_Kunde.kFLD_KndVNm_VName + ", ");
+            qry.Append(Class_Sql_Kunde.kFLD_KndNNm + ", ");
+            qry.Append(Class_Sql_Kunde.kFLD_KndVNm + ", ");
             qry.Append(strFld_AuftDatum + ", ");
             qry.Append(strAuftBz + ", ");
             // A subquery adds up the booked hours of this order up to the cut-off date; it gives
@@ -68,16 +68,16 @@ namespace QuadaRix.SQL {
             qry.Append("0 AS Diff, ");  //  für Differenz, ist erst nach Abfrage verfügbar
             qry.Append(strAftTabName + "." + Class_Sql_AuftragAllg.kAftStL);
             qry.Append(", " + strAuftBmk);
-            qry.Append(", " + Class_Sql_Kunde.kFLD_KndNr_Nr);
+            qry.Append(", " + Class_Sql_Kunde.kFLD_KndNr);
             qry.Append(", " + strAftTabName + "." + Class_Sql_AuftragAllg.kJuengsteStdZtlDatum);
             return qry.ToString();
         }  //  ende getSelect_ohne_from
 
         public static string get_Select_SollIst(string strAftTabName, DateTime dtDatumBis) {
             StringBuilder qry = new StringBuilder(get_Select_ohne_from(false, strAftTabName, dtDatumBis));
-            qry.Append(" FROM " + Class_Sql_Kunde.kTAB_NAME_Kunde);
+            qry.Append(" FROM " + Class_Sql_Kunde.kTAB_KUNDE);
             qry.Append(" INNER JOIN " + strAftTabName + " ON ");
-            qry.Append(Class_Sql_Kunde.kFLD_KndNr_Nr + " = ");
+            qry.Append(Class_Sql_Kunde.kFLD_KndNr + " = ");
             qry.Append(strAftTabName + "." + Class_Sql_AuftragAllg.kAftKndNr);
             return qry.ToString();
         }  //  ende get_Select_SollIst
@@ -100,16 +100,16 @@ namespace QuadaRix.SQL {
         /// Access needs each earlier join in brackets, so the nested brackets must stay.
         /// </summary>
         static string getSqlJoin(string strAftTabName, DateTime dtDatumBis) {
-            StringBuilder qry = new StringBuilder(" FROM((" + Class_Sql_Kunde.kTAB_NAME_Kunde);
+            StringBuilder qry = new StringBuilder(" FROM((" + Class_Sql_Kunde.kTAB_KUNDE);
             qry.Append(" INNER JOIN " + strAftTabName + " ON ");
-            qry.Append(Class_Sql_Kunde.kFLD_KndNr_Nr + " = ");
+            qry.Append(Class_Sql_Kunde.kFLD_KndNr + " = ");
             qry.Append(strAftTabName + "." + Class_Sql_AuftragAllg.kAftKndNr + ")");
 
             // Customer and parent order are joined on the customer number; the detail table then
             // ties each order to its parent order.
             qry.Append(" INNER JOIN " + Class_Sql_OberAuftrag.kTAB_OBER_AUFTRAG+ " ON ");
 
-            qry.Append(Class_Sql_Kunde.kFLD_KndNr_Nr);
+            qry.Append(Class_Sql_Kunde.kFLD_KndNr);
             qry.Append(" = " + Class_Sql_OberAuftrag.kTAB_OBER_AUFTRAG + "." + Class_Sql_OberAuftrag.kAftKndNr);
             qry.Append(") INNER JOIN " + Class_Sql_OberAuftragDtl.kTAB_OBER_AUFTRAG_DTL + " ON (");
             qry.Append(strAftTabName + "." + Class_Sql_AuftragAllg.kAftNr);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using gh_lib;
 using QuadaRix.Berichte;
-using QuadaRix.Datenbank;
 
 namespace QuadaRix.SQL
 {

@@ -20,7 +20,7 @@ namespace QuadaRix.Security
         {
             try
             {
-                DirectorySecurity sec = System.IO.Directory.GetAccessControl(strIniDatei);
+                DirectorySecurity sec = new DirectoryInfo(strIniDatei).GetAccessControl();
                 SecurityIdentifier everyone = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
                 sec.AddAccessRule(
                     new FileSystemAccessRule(everyone,
@@ -40,7 +40,7 @@ namespace QuadaRix.Security
                         AccessControlType.Allow
                     )
                 );
-                System.IO.Directory.SetAccessControl(strIniDatei, sec);
+                new DirectoryInfo(strIniDatei).SetAccessControl(sec);
             }
             catch (SecurityException err)
             {

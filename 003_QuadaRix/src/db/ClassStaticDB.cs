@@ -406,9 +406,9 @@ namespace QuadaRix.db
 
             strDetails = "Zeitwirtschaft-ini.xml fehlerhaft für diesen PC: " + strMachineName + ". Name Access-Tabelle nicht gefunden";
             doMessage(strDetails);
-            QuadaRix.Allgemein.ClassStaticMsg.doAppShutDown();
+            QuadaRix.ClassStaticMsg.doAppShutDown();
             ClassLogger.Log( MethodBase.GetCurrentMethod().Name, strDetails);
-            QuadaRix.Allgemein.ClassStaticMsg.doAppShutDown(); /* Beendet das Programm */
+            QuadaRix.ClassStaticMsg.doAppShutDown(); /* Beendet das Programm */
             return sDbDateien;
         }
 
