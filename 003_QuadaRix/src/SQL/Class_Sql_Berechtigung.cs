@@ -57,6 +57,8 @@ namespace QuadaRix.SQL
         public const short KCOL_IDD           = 1;
         public const short KCOL_PASSWORT      = 2;
         public const short KCOL_ANLAGE_DATUM  = 3;
+        // the same positions as an enum; nameof(s_satz_Berechtigung.Passwort) is the column name kPASSWORT
+        public enum s_satz_Berechtigung { ID = KCOL_ID, IDD = KCOL_IDD, Passwort = KCOL_PASSWORT, dtAnlageDatum = KCOL_ANLAGE_DATUM }
 
 
         public struct s_satz

@@ -7,10 +7,7 @@ using System.Windows.Controls;
 using System.Data.SqlClient;
 
 using gh_lib;
-using gh_liz;
 using melnotia;
-using QuadaRix.Auftrag;
-using QuadaRix.Ma;
 
 namespace QuadaRix.SQL
 {
@@ -454,6 +451,10 @@ namespace QuadaRix.SQL
         public const short KCOL_GRPNR = 0;
         public const short KCOL_GRPBEZ = 1;
         public const short KCOL_GRPBSCH = 2;
+        /// <summary>
+        /// the same column positions as an enum, for reading a loaded row
+        /// </summary>
+        public enum s_satz_Gruppen { sv_lGrpNr = KCOL_GRPNR, sv_strGrpBez = KCOL_GRPBEZ, sv_strGrpBsch = KCOL_GRPBSCH }
         public struct s_satz
         {
             public s_key keyGrp;
@@ -622,6 +623,10 @@ namespace QuadaRix.SQL
         public const short KCOL_KSTBSCH = 2;
         public const short KCOL_KSTGRP = 3;
         public const short KCOL_KSTEINZELN = 4;
+        /// <summary>
+        /// the same column positions as an enum, for reading a loaded row
+        /// </summary>
+        public enum s_satz_Kst { sv_lKstNr = KCOL_KSTNR, sv_strKstBez = KCOL_KSTBEZ, sv_strKstBsch = KCOL_KSTBSCH, sv_lKstGrp = KCOL_KSTGRP, sv_BtKstEinzeln = KCOL_KSTEINZELN }
         /// <summary>
         /// Starts from number 0, group 0, empty texts and KstEinzeln 0. Reading the texts back
         /// yields " " because of the getters.
