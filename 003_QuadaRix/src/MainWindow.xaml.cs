@@ -730,7 +730,7 @@ namespace QuadaRix
                 {
                     ClassStaticMsg.doMessage(berechtigung.getMsgLizenzEinschraenkung(), "Lizenz-Einschränkung");
                 }
-                frameMainWindow.Navigate(new PageStdZettelMassenErfassung(null));
+                frameMainWindow.Navigate(new PageStdZettelNeu());
             }
             catch (Exception ex)
             {
