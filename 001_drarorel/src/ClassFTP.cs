@@ -11,10 +11,11 @@ namespace drarorel {
     class ClassFTP {
 
         public const string strMainServerPath = "QuadaRix_Verwaltung";
-        private const string ftpServer = "ftp://files.example";
+        // Server and login of the licence files; a local run sets them through the environment.
+        private static readonly string ftpServer = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_LIZENZ_FTP_SERVER") ?? "ftp://files.example";
 
-		private const string user = "FTP_USER";
-		private const string pass = "FTP_PASSWORD";
+		private static readonly string user = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_LIZENZ_FTP_USER") ?? "FTP_USER";
+		private static readonly string pass = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_LIZENZ_FTP_PASSWORD") ?? "FTP_PASSWORD";
 
         private const int bufferSize = 2048;
 

@@ -112,18 +112,21 @@ namespace QuadaRix.Allgemein {
           myAttachFile = new Attachment(strPfadAnhang, myGetMediaType(strPfadAnhang));
           BestMail.Attachments.Add(myAttachFile);
         }
+        // Server, port, TLS choice and sender account come from the environment in a local run.
         // Port 587 with EnableSsl set means the connection is upgraded with STARTTLS before
         // credentials are sent.
-        SmtpClient client = new SmtpClient("smtp.1blu.de", 587);
+        SmtpClient client = new SmtpClient(Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SMTP_SERVER") ?? "smtp.1blu.de",
+            int.Parse(Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SMTP_PORT") ?? "587"));
 
         //Zugangs-Daten fuer Sender-Account
         System.Net.NetworkCredential basicCredential =
-            new System.Net.NetworkCredential("SMTP_USER", "SMTP_PASSWORD");//Emailaccount
+            new System.Net.NetworkCredential(Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SMTP_USER") ?? "SMTP_USER",
+                Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SMTP_PASSWORD") ?? "SMTP_PASSWORD");//Emailaccount
 
         client.UseDefaultCredentials = false;
         client.Credentials = basicCredential;
         client.DeliveryMethod = SmtpDeliveryMethod.Network;
-        client.EnableSsl = true;
+        client.EnableSsl = bool.Parse(Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SMTP_TLS") ?? "true");
         client.Send(BestMail);
         BestMail.Dispose();
         if(myAttachFile != null) {

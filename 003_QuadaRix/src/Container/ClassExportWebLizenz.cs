@@ -19,10 +19,11 @@ namespace QuadaRix.Container
         {
             ClassDtoWeb dtoData = new ClassDtoWeb();
 
-            dtoData.StrDatenbankServerName = "mysql.quadarix-web.example";
-            dtoData.StrDatenBankName = "<WEB_LICENSE_DB_NAME>";
-            dtoData.StrDatenbankNutzer = "<WEB_LICENSE_DB_USER>";
-            dtoData.StrDatenbankPasswort = "<WEB_LICENSE_DB_PASSWORD>";
+            // The vendor's master database; a local run sets it through the environment.
+            dtoData.StrDatenbankServerName = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_WEBLIZENZ_MYSQL_SERVER") ?? "mysql.quadarix-web.example";
+            dtoData.StrDatenBankName = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_WEBLIZENZ_MYSQL_DATABASE") ?? "<WEB_LICENSE_DB_NAME>";
+            dtoData.StrDatenbankNutzer = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_WEBLIZENZ_MYSQL_USER") ?? "<WEB_LICENSE_DB_USER>";
+            dtoData.StrDatenbankPasswort = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_WEBLIZENZ_MYSQL_PASSWORD") ?? "<WEB_LICENSE_DB_PASSWORD>";
            
 
             dtoData.StrAufrufendesProgramm = "AUFRUFER_QUADARIX_BERE";

@@ -409,8 +409,9 @@ namespace QuadaRix.Datensicherung
                 // GetTempFileName creates an empty file; it is deleted before compacting, because
                 // CompactDatabase needs a target that does not yet exist.
                 string strTest = Path.GetTempFileName();
-                // Late-bound creation of the Jet Replication Objects engine through its class id.
-                JRO.JetEngine jro = (JRO.JetEngine)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("DE88C160-FF2C-11D1-BB6F-00C04FAE22DA")));
+                // Creates the Jet Replication Objects engine: the CoClass of JRO.JetEngine is the
+                // COM class DE88C160-FF2C-11D1-BB6F-00C04FAE22DA, or its stand-in where JRO is absent.
+                JRO.JetEngine jro = new JRO.JetEngine();
                 if (File.Exists(strFullFileNameNewSaveFile))
                     File.Delete(strFullFileNameNewSaveFile);
                 // The backup is the state before compacting, so a failed compact still leaves a

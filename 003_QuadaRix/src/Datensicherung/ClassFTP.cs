@@ -8,7 +8,7 @@ using QuadaRix.Allgemein;
 namespace QuadaRix.Datensicherung
 {
     /// <summary>
-    /// FTP access for the backup root and the client folders below it. Every method uses the fixed
+    /// FTP access for the backup root and the client folders below it. Every method uses the same
     /// credentials and passive binary mode.
     /// </summary>
     internal class ClassFTP : ClassAbstract
@@ -16,12 +16,13 @@ namespace QuadaRix.Datensicherung
         public const string kMainPath = "QuadaRix_Sicherung";
         public const string kStartSeitePath = "QuadaRix_Startseite";
 
-        private const string ftpServer = @"ftp://ftp.backup.example";
+        // Server and login of the backups; a local run sets them through the environment.
+        private static readonly string ftpServer = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SICHERUNG_FTP_SERVER") ?? @"ftp://ftp.backup.example";
 
         private string hostSicherung;
 
-        private const string user = "<FTP_USER>";
-        private const string pass = "<FTP_PASSWORD>";
+        private static readonly string user = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SICHERUNG_FTP_USER") ?? "<FTP_USER>";
+        private static readonly string pass = Environment.GetEnvironmentVariable("ZEITWIRTSCHAFT_SICHERUNG_FTP_PASSWORD") ?? "<FTP_PASSWORD>";
         private const int bufferSize = 2048;
 
         #region public methods
