@@ -9,11 +9,11 @@ namespace DAO
     #pragma warning disable 1591
     /// <summary>
     /// Minimal DAO COM declarations. Only the members used are declared, and each keeps its DispId
-    /// so late-bound calls reach the right entry.
+    /// so late-bound calls reach the right entry. They carry no TypeIdentifier, so that QuadaRix
+    /// (the Outlook contact export) can use them from this assembly.
     /// </summary>
     [Guid("00000071-0000-0010-8000-00AA006D2EA4")]
     [DefaultMember("TableDefs")]
-    [TypeIdentifier]
     [ComImport]
     public interface Database : _DAO
     {
@@ -39,7 +39,6 @@ namespace DAO
         Recordset OpenRecordset([In] [MarshalAs(UnmanagedType.BStr)] string Name, [In] [MarshalAs(UnmanagedType.Struct)] [Optional] object Type, [Optional] [In] [MarshalAs(UnmanagedType.Struct)] object Options, [MarshalAs(UnmanagedType.Struct)] [Optional] [In] object LockEdit);
     }
 
-    [TypeIdentifier]
     [Guid("00000053-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface Fields : _DynaCollection
@@ -58,7 +57,6 @@ namespace DAO
     }
 
     [DefaultMember("Fields")]
-    [TypeIdentifier]
     [Guid("00000031-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface Recordset : _DAO
@@ -88,28 +86,24 @@ namespace DAO
         [DispId(168)]
         void Update([Optional] [In] [DefaultParameterValue(1)] int UpdateType, [Optional] [DefaultParameterValue(false)] [In] bool Force);
     }
-    [TypeIdentifier]
     [Guid("0000000A-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface _DAO
     {
     }
 
-    [TypeIdentifier]
     [Guid("000000A2-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface _DynaCollection
     {
     }
 
-    [TypeIdentifier]
     [Guid("0000004B-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface TableDefs : _DynaCollection
     {
     }
 
-    [TypeIdentifier]
     [Guid("0000000D-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface Workspaces
@@ -117,7 +111,6 @@ namespace DAO
     }
 
     [DefaultMember("Value")]
-    [TypeIdentifier]
     [Guid("00000051-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface Field : _DAO
@@ -141,7 +134,6 @@ namespace DAO
     }
 
     [DefaultMember("Workspaces")]
-    [TypeIdentifier]
     [Guid("00000021-0000-0010-8000-00AA006D2EA4")]
     [ComImport]
     public interface _DBEngine : _DAO
