@@ -140,8 +140,8 @@ namespace drarorel
                 { "TKnd", string.Empty, dtoAuswahl.StrWhere_TKnd },
                 { "TAft", string.Empty, dtoAuswahl.StrWhere_TAft },
                 { "TMa", string.Empty, dtoAuswahl.StrWhere_TMa },
-                { "TKst", string.Empty, string.Empty },
                 { "TGrp", string.Empty, string.Empty },
+                { "TKst", string.Empty, string.Empty },
                 { "StdZtl", dtoAuswahl.StrJoin_TStdZtl, dtoAuswahl.StrWhere_TAft }
             };
             try
@@ -152,6 +152,11 @@ namespace drarorel
                 {
                     fcon.Open();
                     MySqlTransaction tran = con.BeginTransaction();
+                    // erst alle leeren, abhängige Tabellen zuerst; dann füllen, übergeordnete zuerst
+                    for (int i = aTabellen.GetLength(0) - 1; i >= 0; i--)
+                    {
+                        myExecuteMySql(con, tran, "DELETE FROM `" + aTabellen[i, 0] + "`");
+                    }
                     for (int i = 0; i < aTabellen.GetLength(0); i++)
                     {
                         string strTabelle = aTabellen[i, 0];
@@ -163,7 +168,6 @@ namespace drarorel
                         }
                         using (DataTable dt = myLib.doFillDataTable(fcon, sbSql.ToString()))
                         {
-                            myExecuteMySql(con, tran, "DELETE FROM `" + strTabelle + "`");
                             myInsertMySql(con, tran, strTabelle, dt);
                             lstLog.Add(strTabelle + ": " + dt.Rows.Count + " Zeilen übertragen (Kunde " + lKndNr + ")");
                         }
