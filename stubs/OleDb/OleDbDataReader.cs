@@ -1,0 +1,165 @@
+// Stand-in for the Jet/ACE OLE DB provider used where Windows' OleDb is absent, over SQLite:
+// the data reader returns the CLR types Jet returns (Int32 for LONG and COUNT(*), DateTime for
+// DATETIME, Decimal for CURRENCY ...), taken from the declared column types or, for expressions,
+// from the type the rewriter inferred; unaliased expressions are named Expr1000, Expr1001 ...
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Globalization;
+using Microsoft.Data.Sqlite;
+
+namespace System.Data.OleDb
+{
+    public sealed class OleDbDataReader : DbDataReader
+    {
+        private readonly SqliteDataReader inner;
+        private readonly SqliteCommand command;
+        private readonly OleDbConnection closeWith;
+        private readonly Type[] types;
+        private readonly string[] names, decls, baseTables, baseColumns;
+        private bool buffered, hasRows, closed;
+
+        internal OleDbDataReader(SqliteDataReader inner, SqliteCommand command, List<ItemInfo> items,
+            List<Tuple<string, string, string, string>> info, OleDbConnection closeWith)
+        {
+            this.inner = inner;
+            this.command = command;
+            this.closeWith = closeWith;
+            int n = inner.FieldCount;
+            types = new Type[n];
+            names = new string[n];
+            decls = new string[n];
+            baseTables = new string[n];
+            baseColumns = new string[n];
+            // The first row is read ahead: HasRows, and the type of columns nothing else tells
+            hasRows = buffered = inner.Read();
+            for (int i = 0; i < n; i++)
+            {
+                ItemInfo item = items != null && i < items.Count ? items[i] : null;
+                decls[i] = info?[i].Item2;
+                baseTables[i] = info?[i].Item3;
+                baseColumns[i] = info?[i].Item4;
+                names[i] = item != null && item.ExprName ? "Expr" + (1000 + i) : inner.GetName(i);
+                Type declared = JetTypes.ClrType(decls[i]);
+                types[i] = item?.Hint != null && (item.ExprName || declared == null) ? item.Hint : declared ?? item?.Hint ?? FromValue(i);
+            }
+        }
+
+        private Type FromValue(int i)
+        {
+            if (!buffered || inner.IsDBNull(i)) return typeof(string);
+            object v = inner.GetValue(i);
+            if (v is long l) return l >= int.MinValue && l <= int.MaxValue ? typeof(int) : typeof(long);
+            return v.GetType();
+        }
+
+        public override bool Read()
+        {
+            if (closed) throw new InvalidOperationException("Invalid attempt to call Read when reader is closed.");
+            if (buffered) { buffered = false; return true; }
+            try { return inner.Read(); }
+            catch (SqliteException ex) { throw new OleDbException(ex.Message, ex); }
+        }
+
+        public override bool NextResult() => false;
+        public override bool HasRows => hasRows;
+        public override int Depth => 0;
+        public override int FieldCount => types.Length;
+        public override bool IsClosed => closed;
+        public override int RecordsAffected => inner.RecordsAffected;
+
+        public override void Close()
+        {
+            if (closed) return;
+            closed = true;
+            inner.Dispose();
+            command.Dispose();
+            closeWith?.Close();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) Close();
+            base.Dispose(disposing);
+        }
+
+        public override string GetName(int ordinal) => names[ordinal];
+        public override Type GetFieldType(int ordinal) => types[ordinal];
+        public override string GetDataTypeName(int ordinal) => ((OleDbType)JetTypes.OleDbCode(types[ordinal])).ToString();
+
+        public override int GetOrdinal(string name)
+        {
+            for (int i = 0; i < names.Length; i++)
+                if (string.Equals(names[i], name, StringComparison.OrdinalIgnoreCase)) return i;
+            throw new IndexOutOfRangeException(name);
+        }
+
+        public override object GetValue(int ordinal)
+        {
+            if (closed) throw new InvalidOperationException("Invalid attempt to read when reader is closed.");
+            try
+            {
+                return JetTypes.ToJet(inner.IsDBNull(ordinal) ? DBNull.Value : inner.GetValue(ordinal), types[ordinal]);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
+            {
+                throw new InvalidCastException("Column '" + names[ordinal] + "': " + ex.Message, ex);
+            }
+        }
+
+        public override int GetValues(object[] values)
+        {
+            int n = Math.Min(values.Length, FieldCount);
+            for (int i = 0; i < n; i++) values[i] = GetValue(i);
+            return n;
+        }
+
+        public override bool IsDBNull(int ordinal) => inner.IsDBNull(ordinal);
+        public override object this[int ordinal] => GetValue(ordinal);
+        public override object this[string name] => GetValue(GetOrdinal(name));
+
+        private T Get<T>(int ordinal) => (T)Convert.ChangeType(GetValue(ordinal), typeof(T), CultureInfo.InvariantCulture);
+        public override bool GetBoolean(int ordinal) => Get<bool>(ordinal);
+        public override byte GetByte(int ordinal) => Get<byte>(ordinal);
+        public override char GetChar(int ordinal) => Get<string>(ordinal)[0];
+        public override DateTime GetDateTime(int ordinal) => Get<DateTime>(ordinal);
+        public override decimal GetDecimal(int ordinal) => Get<decimal>(ordinal);
+        public override double GetDouble(int ordinal) => Get<double>(ordinal);
+        public override float GetFloat(int ordinal) => Get<float>(ordinal);
+        public override Guid GetGuid(int ordinal) => Guid.Parse(Get<string>(ordinal));
+        public override short GetInt16(int ordinal) => Get<short>(ordinal);
+        public override int GetInt32(int ordinal) => Get<int>(ordinal);
+        public override long GetInt64(int ordinal) => Get<long>(ordinal);
+        public override string GetString(int ordinal) => Get<string>(ordinal);
+        public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) => inner.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length);
+        public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) => inner.GetChars(ordinal, dataOffset, buffer, bufferOffset, length);
+        public override IEnumerator GetEnumerator() => new DbEnumerator(this, false);
+
+        /// <summary>Column metadata in the OleDb layout (ColumnName first, DataType sixth).</summary>
+        public override DataTable GetSchemaTable()
+        {
+            var t = new DataTable("SchemaTable");
+            t.Columns.Add("ColumnName", typeof(string));
+            t.Columns.Add("ColumnOrdinal", typeof(int));
+            t.Columns.Add("ColumnSize", typeof(int));
+            t.Columns.Add("NumericPrecision", typeof(short));
+            t.Columns.Add("NumericScale", typeof(short));
+            t.Columns.Add("DataType", typeof(Type));
+            t.Columns.Add("ProviderType", typeof(int));
+            foreach (string b in new[] { "IsLong", "AllowDBNull", "IsReadOnly", "IsRowVersion", "IsUnique", "IsKey", "IsAutoIncrement" })
+                t.Columns.Add(b, typeof(bool));
+            foreach (string s in new[] { "BaseSchemaName", "BaseCatalogName", "BaseTableName", "BaseColumnName" })
+                t.Columns.Add(s, typeof(string));
+            for (int i = 0; i < FieldCount; i++)
+            {
+                Type ty = types[i];
+                bool text = ty == typeof(string), plain = baseColumns[i] != null && JetTypes.ClrType(decls[i]) == ty;
+                int size = text ? (plain ? JetTypes.TextLength(decls[i]) : -1)
+                    : ty == typeof(DateTime) || ty == typeof(double) || ty == typeof(long) ? 8 : ty == typeof(short) ? 2 : ty == typeof(byte) || ty == typeof(bool) ? 1 : ty == typeof(decimal) ? 16 : 4;
+                t.Rows.Add(names[i], i, size, (short)255, (short)255, ty, JetTypes.OleDbCode(ty), size > 255 || size < 0, true, false, false, false, false,
+                    plain && JetTypes.BaseName(decls[i]) == "INTEGER", null, null, baseTables[i], baseColumns[i]);
+            }
+            return t;
+        }
+    }
+}
