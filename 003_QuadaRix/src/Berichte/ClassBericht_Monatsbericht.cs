@@ -140,14 +140,14 @@ namespace QuadaRix.Berichte
                     // hours have been collected yet.
                     if (!str_SummenZeilen_Beschriftung.Equals(string.Empty))
                     {
-                        TableRowGroup tableSummenRow = myCopyStundenToRow(ref arrZeile, "Summe", nrColumns, myBrush.sB.tGrpThickness);
+                        TableRowGroup tableSummenRow_wechsel = myCopyStundenToRow(ref arrZeile, "Summe", nrColumns, myBrush.sB.tGrpThickness);
 
-                        tableSummenRow.Foreground = myBrush.sB.grp_Foreground;
-                        tableSummenRow.Background = myBrush.sB.grp_Background;
+                        tableSummenRow_wechsel.Foreground = myBrush.sB.grp_Foreground;
+                        tableSummenRow_wechsel.Background = myBrush.sB.grp_Background;
 
-                        tableSummenRow.Rows.Add(myGetRow_Empty(nrColumns));     //Neue Zeile nach Gruppen-Wechsel
+                        tableSummenRow_wechsel.Rows.Add(myGetRow_Empty(nrColumns));     //Neue Zeile nach Gruppen-Wechsel
 
-                        basisTable.RowGroups.Add(tableSummenRow);
+                        basisTable.RowGroups.Add(tableSummenRow_wechsel);
 
                         // Reset must come after the sum row is built. The current line is added
                         // below, so it counts towards the new group.

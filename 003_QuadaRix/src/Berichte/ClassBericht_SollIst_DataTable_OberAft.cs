@@ -31,7 +31,7 @@ namespace QuadaRix.Berichte
             OleDbTransaction myTransAction = null;
             try
                 {
-                ClassFillTable mFillT = new ClassFillTable();
+                ClassMyLib mFillT = new ClassMyLib();
                 OleDbConnection myCon = ClassStaticDB.getConnection();
                 // SQL - Select
                 string strAftTabName = "TAft";
@@ -40,7 +40,7 @@ namespace QuadaRix.Berichte
                 string strSql2 = Class_Sql_SollIst.get_Select_Create_Table(strUnterAftTabName, sParam.DtDatumBis);
                 string strSql3 = Class_Sql_SollIst.getSqlSelectAndGroup(ref strSql1, ref strSql2);
                 // myTransAction stays null, so the read runs without a transaction.
-                dtSollIst = mFillT.doReadIntoDataTable(myCon, myTransAction, strSql3);
+                dtSollIst = mFillT.doFillDataTable(myCon, myTransAction, strSql3);
 
                 ClassStaticDB.closeConnection();
                 dtSollIst = mySollIst_anpassen( dtSollIst );

@@ -241,9 +241,9 @@ namespace QuadaRix.Pages {
         return false;
       }
 
-      ClassStdZettel myLuser = new ClassStdZettel();
+      Class_Sql_update myLuser = new Class_Sql_update();
 
-      // Only a carrier for the error that myInsert_Transaction reports through ref; its own
+      // Only a carrier for the error that myInsert_StdZtl reports through ref; its own
       // message is never shown.
       Exception ex = new Exception();
       OleDbConnection myConn = ClassStaticDB.getConnection();
@@ -269,7 +269,7 @@ namespace QuadaRix.Pages {
         }
       }
 
-      if (myLuser.myInsert_Transaction(ref listStdZettel, ref ex) != gh_lib.ClassMyLib.myRC.Ok) {
+      if (myLuser.myInsert_StdZtl(ref listStdZettel, ref ex) != gh_lib.ClassMyLib.myRC.Ok) {
         ClassStaticMsg.doMessage(ex.Message, "Fehler beim Anlegen");
         ClassLogger.Log(MethodBase.GetCurrentMethod().Name, "Fehler beim Anlegen ", ex.Message);
         bOK = false;

@@ -131,12 +131,12 @@ namespace QuadaRix.SQL
                     sb.Append(kTAB_AUFTRAG);
                     break;
                 case e_QryTable.select_UnterAuft:
-                    sb.Append(Class_Sql_AuftragUnter.kTAB_AUFTRAG_UNTER);
+                    sb.Append(Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG);
                     break;
                 case e_QryTable.select_AftUnion:
                     sb.Append(kTAB_AUFTRAG);
                     sb.Append(" UNION ALL ").Append(getSqlQryFelder());
-                    sb.Append(" from ").Append(Class_Sql_AuftragUnter.kTAB_AUFTRAG_UNTER);
+                    sb.Append(" from ").Append(Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG);
                     break;
                 default:
                     throw (new Exception("getSqlQry() Unerwarteter Fehler"));
@@ -198,7 +198,7 @@ namespace QuadaRix.SQL
             sbSql.Append(" UNION ALL ");
             //
             sbSql.Append(getSqlQry_fuer_Selektion());
-            sbSql.Append(" from ").Append(Class_Sql_AuftragUnter.kTAB_AUFTRAG_UNTER);
+            sbSql.Append(" from ").Append(Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG);
             //
             sbSql.Append(" WHERE ").Append(Class_Sql_AuftragAllg.kAftKndNr).Append(" = ").Append(kndKey.lKndNr);
             //
@@ -218,9 +218,9 @@ namespace QuadaRix.SQL
             {
                 sbSql.Append("not");
             }
-            sbSql.Append(" exists (SELECT 1 FROM " + Class_Sql_Auftrag_ZuOberDtl.kTAB_OBER_AUFTRAG_DTL);
+            sbSql.Append(" exists (SELECT 1 FROM " + Class_Sql_OberAuftragDtl.kTAB_OBER_AUFTRAG_DTL);
             sbSql.Append(" WHERE " + "OberAftNr" + " = '" + sqlEsc(strOberAuftragNr) + "'" );
-            sbSql.Append(" AND " + Class_Sql_Auftrag_ZuOberDtl.kTAB_OBER_AUFTRAG_DTL + "." + Class_Sql_AuftragAllg.kAftNr + " = " + Class_Sql_AuftragAllg.kFLD_AftNr + ")");
+            sbSql.Append(" AND " + Class_Sql_OberAuftragDtl.kTAB_OBER_AUFTRAG_DTL + "." + Class_Sql_AuftragAllg.kAftNr + " = " + Class_Sql_AuftragAllg.kFLD_AftNr + ")");
             //
             sbSql.Append(" AND " +  Class_Sql_AuftragAllg.kFLD_AftKndNr + " = " + kndKey.lKndNr);
 
@@ -229,17 +229,17 @@ namespace QuadaRix.SQL
 
             sbSql.Append(" UNION ALL ");
             sbSql.Append(getSqlQry_fuer_Selektion());
-            sbSql.Append(" from ").Append(Class_Sql_AuftragUnter.kTAB_AUFTRAG_UNTER);
+            sbSql.Append(" from ").Append(Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG);
             sbSql.Append(" where ");
             if (bSelectUnselected)
             {
                 sbSql.Append("not");
             }
-            sbSql.Append(" exists (SELECT 1 FROM " + Class_Sql_Auftrag_ZuOberDtl.kTAB_OBER_AUFTRAG_DTL);
+            sbSql.Append(" exists (SELECT 1 FROM " + Class_Sql_OberAuftragDtl.kTAB_OBER_AUFTRAG_DTL);
             sbSql.Append(" WHERE " + "OberAftNr" + " = '" + sqlEsc(strOberAuftragNr) + "'" );
-            sbSql.Append(" AND " + Class_Sql_Auftrag_ZuOberDtl.kTAB_OBER_AUFTRAG_DTL + "." + Class_Sql_AuftragAllg.kAftNr + " = " + Class_Sql_AuftragUnter.kTAB_AUFTRAG_UNTER + "." + Class_Sql_AuftragAllg.kAftNr + ")");
+            sbSql.Append(" AND " + Class_Sql_OberAuftragDtl.kTAB_OBER_AUFTRAG_DTL + "." + Class_Sql_AuftragAllg.kAftNr + " = " + Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG + "." + Class_Sql_AuftragAllg.kAftNr + ")");
             //
-            sbSql.Append(" AND " + Class_Sql_AuftragUnter.kTAB_AUFTRAG_UNTER + "." + Class_Sql_AuftragAllg.kAftKndNr + " = " + kndKey.lKndNr);
+            sbSql.Append(" AND " + Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG + "." + Class_Sql_AuftragAllg.kAftKndNr + " = " + kndKey.lKndNr);
 
             return sbSql.ToString();
         }
@@ -385,13 +385,13 @@ namespace QuadaRix.SQL
         public static string getQryCount_AftInOberAft_NichtAbgerechnet(string strTabName, string strOberAftNr)
         {
             StringBuilder sb = new StringBuilder("select count(*) from  ");
-            sb.Append(Class_Sql_Auftrag_ZuOberDtl.kTAB_OBER_AUFTRAG_DTL);
+            sb.Append(Class_Sql_OberAuftragDtl.kTAB_OBER_AUFTRAG_DTL);
             sb.Append("  INNER JOIN " + strTabName + " ON ");
-            sb.Append(Class_Sql_Auftrag_ZuOberDtl.kTAB_OBER_AUFTRAG_DTL + "." + kAftNr + " = " + strTabName + "." + kAftNr);
+            sb.Append(Class_Sql_OberAuftragDtl.kTAB_OBER_AUFTRAG_DTL + "." + kAftNr + " = " + strTabName + "." + kAftNr);
 
             sb.Append(getSqlWhereAuftragNichtAbgerechnet(strTabName));
 
-            sb.Append(" AND " + Class_Sql_Auftrag_ZuOberDtl.kOberAftNr + " = '");
+            sb.Append(" AND " + Class_Sql_OberAuftragDtl.kOberAftNr + " = '");
             sb.Append(sqlEsc(strOberAftNr)).Append("'");
             return sb.ToString();
         }

@@ -31,10 +31,10 @@ namespace QuadaRix.SQL
             sb.Append(Class_Sql_Kunde.kTAB_KUNDE).Append(".").Append(Class_Sql_Kunde.kKndVNm).Append(" AS Vorname, ");
             sb.Append(strAftTabName).Append(".").Append(Class_Sql_AuftragAllg.kAftDt).Append(" AS AuftragsDatum, ");
             sb.Append(strAftTabName).Append(".").Append(Class_Sql_AuftragAllg.kAftBz).Append(" AS Bezeichnung, ");
-            sb.Append("(SELECT  sum(").Append(Class_Sql_Std.kTAB_STUNDENZET).Append(".").Append(Class_Sql_Std.kDZtStdB).Append(") ");
-            sb.Append(" FROM ").Append(Class_Sql_Std.kTAB_STUNDENZET);
-            sb.Append(" where ").Append(Class_Sql_Std.kTAB_STUNDENZET).Append(".").Append(Class_Sql_Std.kDZtAftNr).Append(" = ").Append(strAftTabName).Append(".").Append(Class_Sql_AuftragAllg.kAftNr);
-            sb.Append(" and ").Append(Class_Sql_Std.kTAB_STUNDENZET).Append(".").Append(Class_Sql_Std.kHZtDt).Append(" <= ").Append(MyLib.doGetDbDate(dtDatumBis));
+            sb.Append("(SELECT  sum(").Append(Class_Sql_StdZettel.kTAB_STD_ZETTEL).Append(".").Append(Class_Sql_StdZtl_Columns.kDZtStdB).Append(") ");
+            sb.Append(" FROM ").Append(Class_Sql_StdZettel.kTAB_STD_ZETTEL);
+            sb.Append(" where ").Append(Class_Sql_StdZettel.kTAB_STD_ZETTEL).Append(".").Append(Class_Sql_StdZtl_Columns.kDZtAftNr).Append(" = ").Append(strAftTabName).Append(".").Append(Class_Sql_AuftragAllg.kAftNr);
+            sb.Append(" and ").Append(Class_Sql_StdZettel.kTAB_STD_ZETTEL).Append(".").Append(Class_Sql_StdZtl_Columns.kHZtDt).Append(" <= ").Append(MyLib.doGetDbDate(dtDatumBis));
             sb.Append(") AS IstStd, ");
             sb.Append(strAftTabName).Append(".").Append(Class_Sql_AuftragAllg.kAftSSt).Append(" AS SollStd, ");
             sb.Append("0.01 AS DiffStd, ");

@@ -73,6 +73,29 @@ namespace QuadaRix.SQL
         }
 
 
+        /// <summary>
+        /// Stunden je Mitarbeiter und Kalenderwoche gegen die Wochenarbeitszeit, Spalten wie
+        /// ClassTexte.getHdrNamen_UeberStd: Nummer, Mitarbeiter, erster Tag, Stunden, WAZ, Differenz
+        /// </summary>
+        public static string get_Select_Ueberstunden()
+        {
+            string strWoche = "DatePart('yyyy',[StdZtl.HZtDt]), DatePart('ww',[StdZtl.HZtDt],2)";
+            var sbAus = new System.Text.StringBuilder("SELECT ");
+            sbAus.Append("TMa.MaNr");
+            sbAus.Append(", " + "TMa.MaNNm");
+            sbAus.Append(", MIN(" + "StdZtl.HZtDt" + ")");
+            sbAus.Append(", SUM(" + "StdZtl.DZtStd" + ")");
+            sbAus.Append(", " + "TMa.MaWAZ");
+            sbAus.Append(", SUM(" + "StdZtl.DZtStd" + ") - " + "TMa.MaWAZ");
+            sbAus.Append(" FROM " + "TMa");
+            sbAus.Append(" INNER JOIN " + "StdZtl");
+            sbAus.Append(" ON " + "TMa.MaNr" + "=" + "StdZtl.HZtMaNr");
+            sbAus.Append(" GROUP BY " + "TMa.MaNr, TMa.MaNNm, TMa.MaWAZ, " + strWoche);
+            sbAus.Append(" ORDER BY " + "TMa.MaNr, " + strWoche);
+            return sbAus.ToString();
+        }
+
+
         public static string get_SollIst_where_auftDatum(string strAftTabName, DateTime dtAuftDatum)
         {
             var myLib = new gh_lib.ClassMyLib();

@@ -57,11 +57,11 @@ namespace QuadaRix.SQL {
             qry.Append(strAuftBz + ", ");
             // A subquery adds up the booked hours of this order up to the cut-off date; it gives
             // null when nothing is booked.
-            qry.Append("(SELECT  sum(" + Class_Sql_Zeit.kFLD_DZtStdB_ins_Stdb + ") "); //  summierte Std
-            qry.Append(" FROM " + Class_Sql_Zeit.kTAB_STD_ZETTEL);                           //  sum der Std, die zu dem Auftrag erfasst wurden
-            qry.Append(" where " + Class_Sql_Zeit.kFLD_DZtAftNr_Nr + " = " + strAftTabName + "." + Class_Sql_AuftragAllg.kAftNr);
-            qry.Append(" and " + Class_Sql_Zeit.kFLD_HZtDt_Dt + " <= " + myLib.doGetDbDate(dtDatumBis));
-            qry.Append(") AS " + Class_Sql_Zeit.kDZtStdB + ", ");
+            qry.Append("(SELECT  sum(" + Class_Sql_StdZettel.kFLD_DZtStdB + ") "); //  summierte Std
+            qry.Append(" FROM " + Class_Sql_StdZettel.kTAB_STD_ZETTEL);                           //  sum der Std, die zu dem Auftrag erfasst wurden
+            qry.Append(" where " + Class_Sql_StdZettel.kFLD_DZtAftNr + " = " + strAftTabName + "." + Class_Sql_AuftragAllg.kAftNr);
+            qry.Append(" and " + Class_Sql_StdZettel.kFLD_HZtDt + " <= " + myLib.doGetDbDate(dtDatumBis));
+            qry.Append(") AS " + Class_Sql_StdZtl_Columns.kDZtStdB + ", ");
             qry.Append(strAftTabName + "." + Class_Sql_AuftragAllg.kAftSSt + ", ");
             // A placeholder; the difference is worked out after the query, for example 40 planned
             // minus 35 actual gives 5.
@@ -87,11 +87,11 @@ namespace QuadaRix.SQL {
         /// </summary>
         public static string get_Select_Create_Table(string strAftTabName, DateTime dtDatumBis) {
             StringBuilder qry = new StringBuilder(get_Select_ohne_from(true, strAftTabName, dtDatumBis));
-            if (strAftTabName.Equals(Class_Sql_Auftrag_Haupt.kTAB_NAME_Auftrag)) {
-                qry.Append(getSqlJoin(Class_Sql_Auftrag_Haupt.kTAB_NAME_Auftrag, dtDatumBis));
+            if (strAftTabName.Equals(Class_Sql_AuftragAllg.kTAB_AUFTRAG)) {
+                qry.Append(getSqlJoin(Class_Sql_AuftragAllg.kTAB_AUFTRAG, dtDatumBis));
             }
             else {
-                qry.Append(getSqlJoin(Class_Sql_UnterAuftrag.kTAB_NAME_Unter_Auftrag, dtDatumBis));
+                qry.Append(getSqlJoin(Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG, dtDatumBis));
             }
             return qry.ToString();
         }  //  ende get_Select_Create_Table

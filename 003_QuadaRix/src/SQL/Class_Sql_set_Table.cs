@@ -11,10 +11,10 @@ namespace QuadaRix.SQL {
         /// </summary>
         public static string myGetAuftTableName(string strAftNr) {
             if (strAftNr.IndexOf("#") > -1) {
-                return Class_Sql_UnterAuftrag.kTAB_NAME_Unter_Auftrag;
+                return Class_Sql_UnterAuftrag.kTAB_UNTER_AUFTRAG;
             }
             else {
-                return Class_Sql_Auftrag_Haupt.kTAB_NAME_Auftrag;
+                return Class_Sql_AuftragAllg.kTAB_AUFTRAG;
             }
         }
     }
