@@ -17,3 +17,5 @@ INSERT INTO Berechtigung (ID, IDD, Passwort, Anlage) VALUES (0, 0, '', Now());
 INSERT INTO Berechtigung (ID, IDD, Passwort, Anlage) VALUES (80006, 0, '', Now());
 -- eigene Firma (Kunde 0), bis zur Eingabe der eigenen Daten mit dem Platzhalter-Namen
 INSERT INTO TKnd (KndNr, KndNNm, KndVNm, KndStr, KndHsNr, KndPlz, KndOrt, KndTel1, KndTel2, KndFax, KndAnr, KndBAnr, KndBmk, KndZHd) VALUES (0, 'Firmennamen,', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ');
+-- Auftrag 0 für die nicht auftragsbezogenen Stunden
+INSERT INTO TAft (AftNr, AftDt, AftKndNr, AftBz, AftSm, AftAbg, AftBmk, AftSSt, AftPro, AftStL) VALUES (0, #12/31/1899#, 0, 'Unproduktive Zeiten', 0, #12/31/1899#, 'Erfassung aller nicht auftragsbezogenen Anwesenheits- und Abwesenheitsstunden', 0, ' ', '0');
