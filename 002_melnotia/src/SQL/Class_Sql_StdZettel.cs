@@ -67,22 +67,20 @@ namespace melnotia.SQL
              *-------------------------------------------------------------------------------------*/
         public static String getSqlStunden(String strTabAuftrag, String strTabZeitkarten, String strPfadZeitkartenDb, String strPfadMitarbeiterDb)
         {
-            // The select refers to columns by the strTabZeitkarten name, but the joined subquery
-            // is aliased ZeitkartenX. The ON clause uses the alias.
-            System.Text.StringBuilder bld = new System.Text.StringBuilder("select ").Append(strTabZeitkarten);
+            System.Text.StringBuilder bld = new System.Text.StringBuilder("select ").Append("ZeitkartenX");
             bld.Append(".PersonalNummer AS HZtMaNr,");
             // The order number is built from object and order number, for example object 17 and
             // order 3 give "17-3".
             bld.Append("Auftrag.ObjektNummer ").Append('&').Append("'-'").Append('&');
             bld.Append(" Auftrag.AuftragsNummer AS DZtAftNr,");
 
-            bld.Append(strTabZeitkarten).Append(".Kostenstelle AS DZtKstNr, ' ' AS DZtNtz,");
-            bld.Append(strTabZeitkarten).Append(".Wert AS DZtStd, (");
-            bld.Append(strTabZeitkarten).Append(".Wert * ");
+            bld.Append("ZeitkartenX").Append(".Kostenstelle AS DZtKstNr, ' ' AS DZtNtz,");
+            bld.Append("ZeitkartenX").Append(".Wert AS DZtStd, (");
+            bld.Append("ZeitkartenX").Append(".Wert * ");
             // The weighted hours are hours times the factor divided by 100, for example 8 hours at
             // 125 give 10.
-            bld.Append(strTabZeitkarten).Append(".NK_Bewertungsfaktor) / 100 AS DZtStdB, ");
-            bld.Append(strTabZeitkarten).Append(".Datum AS HZtDt,");
+            bld.Append("ZeitkartenX").Append(".NK_Bewertungsfaktor) / 100 AS DZtStdB, ");
+            bld.Append("ZeitkartenX").Append(".Datum AS HZtDt,");
             // Every row gets the time at which the query runs, so all rows of one import share the
             // same timestamp.
             bld.Append("Now() AS AenderungAm");
