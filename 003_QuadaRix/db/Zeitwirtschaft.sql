@@ -13,7 +13,7 @@ CREATE TABLE Benutzer (Nr LONG NOT NULL PRIMARY KEY, Name TEXT(50), Passwort TEX
 CREATE TABLE Rechte (Nr LONG NOT NULL PRIMARY KEY, Ben LONG, Rechte LONG);
 CREATE TABLE Berechtigung (ID LONG NOT NULL PRIMARY KEY, IDD LONG, Passwort TEXT(255), Anlage DATETIME);
 -- Datenbank-ID (Schlüssel 0) und Datenbankversion (Schlüssel 80006)
-INSERT INTO Berechtigung (ID, IDD, Passwort, Anlage) VALUES (0, 0, '', Now());
+INSERT INTO Berechtigung (ID, IDD, Passwort, Anlage) VALUES (0, 0, 'ZWDB', Now());
 INSERT INTO Berechtigung (ID, IDD, Passwort, Anlage) VALUES (80006, 0, '', Now());
 -- eigene Firma (Kunde 0), bis zur Eingabe der eigenen Daten mit dem Platzhalter-Namen
 INSERT INTO TKnd (KndNr, KndNNm, KndVNm, KndStr, KndHsNr, KndPlz, KndOrt, KndTel1, KndTel2, KndFax, KndAnr, KndBAnr, KndBmk, KndZHd) VALUES (0, 'Firmennamen,', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ', ' ');
