@@ -70,25 +70,10 @@ namespace QuadaRix.Container
                 }
 
                 string strSql;
-                // OberAufträge ändern (Zeiten)
-                strSql = Class_Sql_OberAuftragDtl.getQryCount() + Class_Sql_OberAuftragDtl.getSqlWhereHauptAft(strAltAftNr);
-                // The detail table is updated only when rows exist, because doDbUpdate may not
-                // report OK for an update that touches no rows.
-                if (myLib.doGetScalarLong(fCon, tran, strSql) > 0)
-                {
-                    strSql = Class_Sql_OberAuftragDtl.getSqlRenameAuftragDtl(strAltAftNr, kNeueAftNrVomUser.strAftNr);
-                    rc = myLib.doDbUpdate(fCon, tran, Class_Sql_UnterAuftrag.getSqlQry(), strSql, ClassMyLib.mySQLfunction.update, ref ex);
-                    if (rc != ClassMyLib.myRC.OK)
-                    {
-                        // Fehler
-                        return ClassMyLib.myRC.NOK;
-                    }
-                }
                 // delete AlteUnterAufträge
                 strSql = Class_Sql_UnterAuftrag.getSqlDelete() + Class_Sql_UnterAuftrag.getSqlWhereHauptAft(strAltAftNr);
-                // The delete must modify rows. A main order with no sub-orders therefore returns
-                // NOK and the whole rename is rolled back.
-                rc = myLib.doDbUpdate(fCon, tran, Class_Sql_UnterAuftrag.getSqlQry(), strSql, ClassMyLib.mySQLfunction.delete, ref ex);
+                // A main order may have no sub-orders, so the delete may touch no rows.
+                rc = myLib.doDbUpdate(fCon, tran, Class_Sql_UnterAuftrag.getSqlQry(), strSql, ClassMyLib.mySQLfunction.eDelete_all_rows, ref ex);
                 if (rc != ClassMyLib.myRC.ZeilenModifiziert)
                 {
                     // Fehler
@@ -273,6 +258,18 @@ namespace QuadaRix.Container
                 {
                     strSql = Class_Sql_StdZettel.getSqlRenameAuftrag(strAftNrAlt, kAftNrNeu.strAftNr);
                     if (myLib.doDbUpdate(fCon, tran, Class_Sql_StdZettel.getSqlQry(), strSql, ClassMyLib.mySQLfunction.update, ref ex) != ClassMyLib.myRC.OK)
+                    {
+                        // Fehler
+                        return ClassMyLib.myRC.NOK;
+                    }
+                }
+
+                // OberAufträge ändern (Zeiten): Haupt- und Unteraufträge bleiben ihrem Oberauftrag
+                strSql = Class_Sql_OberAuftragDtl.getQryCount() + Class_Sql_OberAuftragDtl.getSqlWhereHauptAft(strAftNrAlt);
+                if (myLib.doGetCount(fCon, tran, strSql) > 0)
+                {
+                    strSql = Class_Sql_OberAuftragDtl.getSqlRenameAuftragDtl(strAftNrAlt, kAftNrNeu.strAftNr);
+                    if (myLib.doDbUpdate(fCon, tran, Class_Sql_OberAuftragDtl.getSqlQry(), strSql, ClassMyLib.mySQLfunction.update, ref ex) != ClassMyLib.myRC.OK)
                     {
                         // Fehler
                         return ClassMyLib.myRC.NOK;
