@@ -317,15 +317,21 @@ namespace QuadaRix.Tests
         }
 
         [Fact]
-        public void Stunden_auf_einem_fuer_Berichte_abgerechneten_Auftrag_verschieben_das_Datum()
+        public void Geschlossener_Auftrag_nimmt_keine_Stunden_an_und_Buchungen_verschieben_das_Berichtsdatum()
         {
             Class_Sql_AuftragAllg.s_satz satz = Auftragsdaten.getAuftrag("100", 7, 20);
             satz.dtAftAbg = satz.dtAftAbgBericht = Auftragsdaten.dtMontag;
             Auftragsdaten.doAnlegen(satz);
-            Assert.True(myLaden("100").dtAftAbg > Auftragsdaten.dtEmpty);
-            Assert.True(cAft.istAuftragGeschlossen());
+            // PageStdZettelNeu: nicht in der Auswahl, und myValidateAuftrag meldet Auftrag_ist_geschlossen
             Assert.Empty(ClassTool.doLoadListWithPipe(cAft.myGetQryAuftraegeNichtAbgerechnet(true, false, false, 7).ToString()));
+            myLaden("100");
+            Assert.True(cAft.istAuftragGeschlossen());
 
+            // wieder geöffnet: das Datum "abgerechnet für Berichte" bleibt und rückt mit jeder späteren Buchung vor
+            satz.dtAftAbg = Auftragsdaten.dtEmpty;
+            Assert.Equal(ClassMyLib.myRC.Ok, cAft.myUpdate(ref satz, ref ex));
+            Assert.Equal(Auftragsdaten.dtMontag, myLaden("100").dtAftAbgBericht);
+            Assert.False(cAft.istAuftragGeschlossen());
             Class_Sql_StdZettel.s_satz satzStd = Auftragsdaten.getStunden(1, "100", 110, Auftragsdaten.dtMontag.AddDays(2), 4);
             satzStd.dtAuftAbgBericht = cAft.myGetCurrentRecord().dtAftAbgBericht;
             Assert.Equal(ClassMyLib.myRC.Ok, Auftragsdaten.doBuchen(satzStd));

@@ -302,9 +302,9 @@ namespace QuadaRix.Tests
                     + Class_Sql_common.getSqlAscendingOrder("StdZtl.DZtAftNr", strTab + ".AftBz", "StdZtl.HZtMaNr"));
                 if (dt == null) dt = dtTab; else dt.Merge(dtTab);
             }
-            Assert.Equal(new List<string> { "1", "1", "2", "1" }, mySpalte(dt, 0));
-            Assert.Equal(new List<string> { "0", "100", "101", "100#1" }, mySpalte(dt, 1));
-            Assert.Equal(new List<string> { "12", "10,5", "8", "3" }, mySpalte(dt, 3));
+            Assert.Equal(new List<string> { "1", "1", "2", "1" }, mySpalte(dt, Class_Sql_StdZettel.K_SOLLIST_MA_NR));
+            Assert.Equal(new List<string> { "0", "100", "101", "100#1" }, mySpalte(dt, Class_Sql_StdZettel.K_SOLLIST_MA_AFTNR));
+            Assert.Equal(new List<string> { "12", "10,5", "8", "3" }, mySpalte(dt, Class_Sql_StdZettel.K_SOLLIST_MA_STDB));
 
             // nur die produktiven Arbeitsgänge, netto und je Arbeitsgang
             ClassKostenstelle.Abeitsgang_von_bis sVonBis = ClassKostenstelle.getArbeitsgang_von_bis(ClassKostenstelle.Arbeitsgang_Typ.e_Produktiv);
@@ -313,8 +313,8 @@ namespace QuadaRix.Tests
                 + " AND (" + Class_Sql_StdZettel.getSqlWhereArbeitsgangVonBis(sVonBis) + " ) "
                 + Class_Sql_common.get_group_by("StdZtl.DZtAftNr", "TAft.AftBz", "TKst.KstBez", "StdZtl.HZtMaNr")
                 + Class_Sql_common.getSqlAscendingOrder("StdZtl.DZtAftNr", "TAft.AftBz", "TKst.KstBez", "StdZtl.HZtMaNr"));
-            Assert.Equal(new List<string> { "Bohren", "Schleifen", "Bohren" }, mySpalte(dt, 4));
-            Assert.Equal(new List<string> { "4", "3", "8" }, mySpalte(dt, 3));
+            Assert.Equal(new List<string> { "Bohren", "Schleifen", "Bohren" }, mySpalte(dt, Class_Sql_StdZettel.K_SOLLIST_MA_KSTBEZ));
+            Assert.Equal(new List<string> { "4", "3", "8" }, mySpalte(dt, Class_Sql_StdZettel.K_SOLLIST_MA_STDB));
         }
 
         [Fact]
