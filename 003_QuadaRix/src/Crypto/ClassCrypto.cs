@@ -29,9 +29,8 @@ namespace QuadaRix.Crypto
             // doReadCryptKey, so the constructor then fails.
             string cryptKey = doReadCryptKey();
             currentEncryptionKey = cryptKey;
-            // A new IV is made for every instance and is neither written into the output nor
-            // stored anywhere, so a file can be decrypted only by the same instance that encrypted
-            // it.
+            // A new IV is made for every instance; doVerschluesseln writes it in front of the
+            // encrypted data and doEntschluesseln reads it back from there.
             string strIvAes = symCiper.GenerateInitializationVectorString();
             symmetricCipher.CipherMode = SymmetricCipherMode.Cbc;
 
@@ -57,6 +56,7 @@ namespace QuadaRix.Crypto
                 {
                     try
                     {
+                        desFileWriter.Write(symmetricCipher.InitializationVector);
                         symmetricCipher.Encrypt(sourceFileReader,desFileWriter);
                     }
                     catch (CryptographicException ex)
@@ -117,6 +117,9 @@ namespace QuadaRix.Crypto
                 {
                     try
                     {
+                        byte[] bIv = new byte[symmetricCipher.InitializationVector.Length];
+                        sourceFileReader.ReadExactly(bIv);
+                        symmetricCipher.InitializationVector = bIv;
                         symmetricCipher.Decrypt(sourceFileReader, destFileWriter);
                     }
                     catch (CryptographicException ex)

@@ -244,14 +244,13 @@ namespace QuadaRix.Datensicherung
                 ClassFTP myFTP = new ClassFTP();
                 string strFtpServerPath = myFTP.getHostFTP();
                 // The root folder name must equal ClassFTP.kMainPath, because getSicherungsPath
-                // and createDirectory build their paths from that constant.
+                // builds its path from that constant.
                 doDirectoryAnlegen(ref myFTP, strFtpServerPath, "QuadaRix_Sicherung");
 
                 ClassMandant myMandant = new ClassMandant();
                 string strPathMandant = myMandant.myGet_FTP_Folder();
                 strFtpServerPath = myFTP.getSicherungsPath();
-                // The client folder is looked up inside the backup root; createDirectory also
-                // resolves relative to the root.
+                // The client folder is looked up and created inside the backup root.
                 doDirectoryAnlegen(ref myFTP, strFtpServerPath, strPathMandant);
 
                 myFTP.UploadToFTP(strBackupFullFileName, strPathMandant);
@@ -286,7 +285,7 @@ namespace QuadaRix.Datensicherung
         }
 
         /// <summary>
-        /// Creates strPathToCheck under the backup root unless the name listing of hostAndPath
+        /// Creates strPathToCheck in hostAndPath unless the name listing of hostAndPath
         /// already holds it. A failed listing returns a single empty entry, so a directory create
         /// is then tried and may fail if the folder exists.
         /// </summary>
@@ -307,7 +306,7 @@ namespace QuadaRix.Datensicherung
                     }
                 }
                 if (!bIsPathOnServer)
-                    myFtp.createDirectory(strPathToCheck);
+                    myFtp.createDirectory(hostAndPath + "/" + strPathToCheck);
             }
             catch (Exception ex)
             {

@@ -236,9 +236,9 @@ namespace QuadaRix.Datensicherung
         {
             try
             {
-                // Relative to the backup root; the server rejects a create when the folder already
-                // exists.
-                FtpWebRequest ftpRequest = (FtpWebRequest)WebRequest.Create(hostSicherung + "/" + newDirectory);
+                // Takes a full URL, like the directory lists; the server rejects a create when the
+                // folder already exists.
+                FtpWebRequest ftpRequest = (FtpWebRequest)WebRequest.Create(newDirectory);
                 ftpRequest.Credentials = new NetworkCredential(user, pass);
                 ftpRequest.UseBinary = true;
                 ftpRequest.UsePassive = true;
