@@ -111,7 +111,9 @@ namespace QuadaRix
                 if (myLoadRecord_UniqeKey(keyID))
                 {
                     satz.strPw = strKeyData;
-                    satz.dtAnlageDatum = DateTime.Now;
+                    // nur das Datum, wie beim Insert (doGetDbDate): die Anmeldungen von heute
+                    // werden mit Anlage = heute gezählt
+                    satz.dtAnlageDatum = DateTime.Today;
                     myUpdate();
                 }
                 else

@@ -522,7 +522,7 @@ namespace QuadaRix.db
                             ClassStaticMsg.doAppShutDown(); /* Beendet das Programm */
                         }
 
-                        if (string.IsNullOrEmpty(sDbDateien.strTestDatenbank))
+                        if (!string.IsNullOrEmpty(sDbDateien.strTestDatenbank))
                         {
                             sDbDateien.strTestDatenbank = Path.Combine(strPath, sDbDateien.strTestDatenbank);
                         }
