@@ -48,6 +48,12 @@ namespace QuadaRix.Tests
         public void Anmelden_scheitert_an_der_Benutzerzahl_aus_Schluessel_80004()
         {
             ClassBenutzer benutzer = myAdminAnlegen();
+            // die Anmeldung eines anderen PCs von gestern zählt nicht mehr
+            DatenbankFixture.doAusfuehren(fixture.DbDatei, "INSERT INTO Berechtigung (ID, IDD, Passwort, Anlage) VALUES (10005, 0, 'gestrigerPC;V60-08', #"
+                + DateTime.Today.AddDays(-1).ToString("MM'/'dd'/'yyyy") + "#);\n");
+            Assert.True(benutzer.myUserAnmelden("Admin", "Admin", out _));
+            Assert.Equal(string.Empty, new ClassBerechtigung().getKeyData(10005));
+
             // ein anderer PC hat sich heute angemeldet, die Lizenz erlaubt einen Benutzer
             new ClassBerechtigung().setKeyData(10007, "andererPC;V60-08");
             Assert.False(benutzer.myUserAnmelden("Admin", "Admin", out bool bSchauVersion));

@@ -100,7 +100,7 @@ namespace QuadaRix.Tests
         {
             string strDaten = Path.Combine(fixture.Ordner, "daten");
             // so schreibt ClassEinstellungen.doWriteIni: Ordner und reine Dateinamen
-            myMitIni(str => str.Replace("<db_testdatenbank>" + fixture.Ordner + "/", "<db_testdatenbank>")
+            myMitIni(str => str.Replace("<db_testdatenbank>" + fixture.Ordner + Path.DirectorySeparatorChar, "<db_testdatenbank>")
                 .Replace("<db_pfad>" + fixture.Ordner, "<db_pfad>" + strDaten), () =>
             {
                 Assert.Equal(Path.Combine(strDaten, DatenbankFixture.kDB), ClassStaticDB.doGetDbDatei());
@@ -171,13 +171,13 @@ namespace QuadaRix.Tests
             ClassStaticDB.closeAllConnections();
             // LoginWindow.cbTestZugang_Checked
             Assert.True(new ClassTestDbManager().doCreateTempDb());
-            ClassStaticStatusTestDb.BTestDatenbank_aktiv = true;
-            DatenbankFixture.doAusfuehren(ClassStaticStatusTestDb.StrTestTempDb,
-                "INSERT INTO TMa (MaNr, MaNNm, MaGebDt, MaEinDt, MaAusDt, MaÄndDt) VALUES (1, 'Test', #01/15/1990#, #03/01/2020#, NULL, #03/01/2020#);\n" +
-                "INSERT INTO StdZtl (HZtMaNr, DZtAftNr, DZtKstNr, DZtStd, DZtStdB, HZtDt, AenderungAm) VALUES (1, '0', 1, 8, 8, #03/02/2020#, #03/02/2020#);\n" +
-                "INSERT INTO TStdZtlH (HZtMaNr, HZtDt, DatumDerAnlage) VALUES (1, #03/02/2020#, #03/02/2020#);\n");
             try
             {
+                ClassStaticStatusTestDb.BTestDatenbank_aktiv = true;
+                DatenbankFixture.doAusfuehren(ClassStaticStatusTestDb.StrTestTempDb,
+                    "INSERT INTO TMa (MaNr, MaNNm, MaGebDt, MaEinDt, MaAusDt, MaÄndDt) VALUES (1, 'Test', #01/15/1990#, #03/01/2020#, NULL, #03/01/2020#);\n" +
+                    "INSERT INTO StdZtl (HZtMaNr, DZtAftNr, DZtKstNr, DZtStd, DZtStdB, HZtDt, AenderungAm) VALUES (1, '0', 1, 8, 8, #03/02/2020#, #03/02/2020#);\n" +
+                    "INSERT INTO TStdZtlH (HZtMaNr, HZtDt, DatumDerAnlage) VALUES (1, #03/02/2020#, #03/02/2020#);\n");
                 Assert.True(new ClassBerechtigung().istWartungJa());
                 new ClassMandant().mySetMailAdresse("testdb@quadarix-demo.example");
                 // MainWindow.frameMainWindow_Loaded: die Daten der Testdatenbank rücken an heute heran

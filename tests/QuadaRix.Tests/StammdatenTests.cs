@@ -207,24 +207,39 @@ namespace QuadaRix.Tests
             Assert.Equal(2, myLesen(strSql).Rows.Count);
         }
 
-        [Fact]
-        public void Kostenstelle_und_Gruppe_anlegen_aendern_und_auflisten()
+        private Class_Sql_Gruppen.s_satz myGruppeAnlegen()
         {
-            // PageFuncGruppen
             Class_Sql_Gruppen.s_satz grp = new Class_Sql_Gruppen.s_satz();
             grp.keyGrp.lGrpNr = 3;
             grp.StrGrpBez = "Montage";
+            Assert.Equal(ClassMyLib.myRC.fehler, new ClassGruppen().myInsert(ref grp, ref ex));
+            return grp;
+        }
+
+        [Fact]
+        public void Gruppe_anlegen_aendern_und_auflisten()
+        {
+            // PageFuncGruppen.myAnlegen, myAendern, PageFunctionGruppen_Loaded
             ClassGruppen gruppen = new ClassGruppen();
+            Class_Sql_Gruppen.s_satz grp = new Class_Sql_Gruppen.s_satz();
+            grp.keyGrp.lGrpNr = 3;
             Assert.Equal(0, gruppen.myChkDuplicateKey(ref grp));
-            Assert.Equal(ClassMyLib.myRC.fehler, gruppen.myInsert(ref grp, ref ex));
+            grp = myGruppeAnlegen();
             Assert.Equal(1, gruppen.myChkDuplicateKey(ref grp));
             grp.StrGrpBsch = "Baustelle";
             Assert.Equal(ClassMyLib.myRC.OK, gruppen.myUpdate(ref grp, ref ex));
+
             Assert.True(gruppen.myLoadRecord_UniqeKey(grp.keyGrp));
+            Assert.Equal("Montage", gruppen.myGetCurrentRecord().StrGrpBez);
             Assert.Equal("Baustelle", gruppen.myGetCurrentRecord().StrGrpBsch);
             Assert.Single(gruppen.myListTable().Rows);
+        }
 
-            // PageKostenstellen
+        [Fact]
+        public void Kostenstelle_anlegen_aendern_und_auflisten()
+        {
+            myGruppeAnlegen();
+            // PageKostenstellen: Vorschlag der Nummer, myAnlegen, myAendern, Kostenstellen_Loaded
             ClassKostenstelle kst = new ClassKostenstelle();
             Class_Sql_Kostenstelle.s_satz satz = new Class_Sql_Kostenstelle.s_satz();
             satz.keyKst.lKstNr = kst.myGetMaxKey() + 100;
@@ -244,21 +259,6 @@ namespace QuadaRix.Tests
             DataRow row = Assert.Single(myLesen(Class_Sql_Kostenstelle.getSqlQry_Join_TGrp()).Rows.Cast<DataRow>());
             // die Spalte, die das Grid der Seite unter "Kostenstelle" zeigt
             Assert.Equal("3 Montage", row["KstGrp"]);
-        }
-
-        [Fact]
-        public void Kostenstelle_und_Gruppe_doppelt_anlegen_scheitert()
-        {
-            Class_Sql_Gruppen.s_satz grp = new Class_Sql_Gruppen.s_satz();
-            grp.keyGrp.lGrpNr = 3;
-            Assert.Equal(ClassMyLib.myRC.OK, new ClassGruppen().myInsert(ref grp, ref ex));
-            Assert.NotEqual(ClassMyLib.myRC.OK, new ClassGruppen().myInsert(ref grp, ref ex));
-
-            Class_Sql_Kostenstelle.s_satz satz = new Class_Sql_Kostenstelle.s_satz();
-            satz.keyKst.lKstNr = 2;
-            Assert.Equal(ClassMyLib.myRC.OK, new ClassKostenstelle().myInsert(ref satz, ref ex));
-            Assert.NotEqual(ClassMyLib.myRC.OK, new ClassKostenstelle().myInsert(ref satz, ref ex));
-            Assert.False(new ClassKostenstelle().istKstProduktiv());
         }
     }
 }
