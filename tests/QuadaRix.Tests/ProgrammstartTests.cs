@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using gh_lib;
 using QuadaRix.Container;
@@ -120,6 +121,30 @@ namespace QuadaRix.Tests
             });
         }
 
+        /// <summary>ClassAlterDatabase.myChkDbVersion: ist AftNr schon Text (V1), gibt es HauptAftNr (V2)?</summary>
+        private static bool[] myPruefeAuftragskatalog()
+        {
+            object[] arrArgs = { false };
+            object b = typeof(ClassAlterDatabase).GetMethod("myChkDbVersion", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(new ClassAlterDatabase(), arrArgs);
+            return new[] { (bool)b, (bool)arrArgs[0] };
+        }
+
+        [Fact]
+        public void Umstellung_erkennt_den_alten_Auftragskatalog()
+        {
+            Assert.Equal(new[] { true, true }, myPruefeAuftragskatalog());
+            fixture.doNeueDatenbank(false);
+            try
+            {
+                Assert.Equal(new[] { false, false }, myPruefeAuftragskatalog());
+            }
+            finally
+            {
+                fixture.doNeueDatenbank();
+            }
+        }
+
         [Fact]
         public void Umstellung_bis_V6_legt_Tabellen_und_Spalten_an()
         {
@@ -160,9 +185,16 @@ namespace QuadaRix.Tests
 
             // DB_V5 eingetragen, die Spalten von V6 sind schon da: der Schritt scheitert, nichts wird geändert
             new ClassBerechtigung().setDB_Version(Class_Sql_Berechtigung.kDB_VERSION_5);
-            Assert.False(new ClassCheckAndSetNewDbVersion().doChkAndUpdateDbVersion());
-            Assert.Contains(new ClassFm().myGetMsg(ClassFm.enumMsg.DatenbankManuellAnpassen) + " | Unerwarteter Fehler", MessageBox.Meldungen);
-            Assert.Equal(Class_Sql_Berechtigung.kDB_VERSION_5, new ClassBerechtigung().getDB_Version());
+            try
+            {
+                Assert.False(new ClassCheckAndSetNewDbVersion().doChkAndUpdateDbVersion());
+                Assert.Contains(new ClassFm().myGetMsg(ClassFm.enumMsg.DatenbankManuellAnpassen) + " | Unerwarteter Fehler", MessageBox.Meldungen);
+                Assert.Equal(Class_Sql_Berechtigung.kDB_VERSION_5, new ClassBerechtigung().getDB_Version());
+            }
+            finally
+            {
+                new ClassBerechtigung().setDB_Version(Class_Sql_Berechtigung.kDB_VERSION_6);
+            }
         }
 
         [Fact]
