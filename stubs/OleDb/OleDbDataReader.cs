@@ -2,6 +2,8 @@
 // the data reader returns the CLR types Jet returns (Int32 for LONG and COUNT(*), DateTime for
 // DATETIME, Decimal for CURRENCY ...), taken from the declared column types or, for expressions,
 // from the type the rewriter inferred; unaliased expressions are named Expr1000, Expr1001 ...
+// The rows are read at once and the SQLite statement is released: a reader the program never
+// closes then holds no statement that the finalizer would release on another thread.
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -12,18 +14,18 @@ namespace System.Data.OleDb
 {
     public sealed class OleDbDataReader : DbDataReader
     {
-        private readonly SqliteDataReader inner;
-        private readonly SqliteCommand command;
+        private readonly List<object[]> rows = new List<object[]>();
         private readonly OleDbConnection closeWith;
         private readonly Type[] types;
         private readonly string[] names, decls, baseTables, baseColumns;
-        private bool buffered, hasRows, closed;
+        private readonly int recordsAffected;
+        private object[] row;
+        private int next;
+        private bool closed;
 
         internal OleDbDataReader(SqliteDataReader inner, SqliteCommand command, List<ItemInfo> items,
             List<Tuple<string, string, string, string>> info, OleDbConnection closeWith)
         {
-            this.inner = inner;
-            this.command = command;
             this.closeWith = closeWith;
             int n = inner.FieldCount;
             types = new Type[n];
@@ -31,24 +33,39 @@ namespace System.Data.OleDb
             decls = new string[n];
             baseTables = new string[n];
             baseColumns = new string[n];
-            // The first row is read ahead: HasRows, and the type of columns nothing else tells
-            hasRows = buffered = inner.Read();
+            for (int i = 0; i < n; i++) names[i] = inner.GetName(i);
+            try
+            {
+                while (inner.Read())
+                {
+                    object[] values = new object[n];
+                    for (int i = 0; i < n; i++) values[i] = inner.IsDBNull(i) ? DBNull.Value : inner.GetValue(i);
+                    rows.Add(values);
+                }
+                recordsAffected = inner.RecordsAffected;
+            }
+            finally
+            {
+                inner.Dispose();
+                command.Dispose();
+            }
             for (int i = 0; i < n; i++)
             {
                 ItemInfo item = items != null && i < items.Count ? items[i] : null;
                 decls[i] = info?[i].Item2;
                 baseTables[i] = info?[i].Item3;
                 baseColumns[i] = info?[i].Item4;
-                names[i] = item != null && item.ExprName ? "Expr" + (1000 + i) : inner.GetName(i);
+                names[i] = item != null && item.ExprName ? "Expr" + (1000 + i) : names[i];
                 Type declared = JetTypes.ClrType(decls[i]);
                 types[i] = item?.Hint != null && (item.ExprName || declared == null) ? item.Hint : declared ?? item?.Hint ?? FromValue(i);
             }
         }
 
+        // The first row tells the type of columns nothing else tells
         private Type FromValue(int i)
         {
-            if (!buffered || inner.IsDBNull(i)) return typeof(string);
-            object v = inner.GetValue(i);
+            if (rows.Count == 0 || rows[0][i] == DBNull.Value) return typeof(string);
+            object v = rows[0][i];
             if (v is long l) return l >= int.MinValue && l <= int.MaxValue ? typeof(int) : typeof(long);
             return v.GetType();
         }
@@ -56,24 +73,21 @@ namespace System.Data.OleDb
         public override bool Read()
         {
             if (closed) throw new InvalidOperationException("Invalid attempt to call Read when reader is closed.");
-            if (buffered) { buffered = false; return true; }
-            try { return inner.Read(); }
-            catch (SqliteException ex) { throw new OleDbException(ex.Message, ex); }
+            row = next < rows.Count ? rows[next++] : null;
+            return row != null;
         }
 
         public override bool NextResult() => false;
-        public override bool HasRows => hasRows;
+        public override bool HasRows => rows.Count > 0;
         public override int Depth => 0;
         public override int FieldCount => types.Length;
         public override bool IsClosed => closed;
-        public override int RecordsAffected => inner.RecordsAffected;
+        public override int RecordsAffected => recordsAffected;
 
         public override void Close()
         {
             if (closed) return;
             closed = true;
-            inner.Dispose();
-            command.Dispose();
             closeWith?.Close();
         }
 
@@ -99,7 +113,7 @@ namespace System.Data.OleDb
             if (closed) throw new InvalidOperationException("Invalid attempt to read when reader is closed.");
             try
             {
-                return JetTypes.ToJet(inner.IsDBNull(ordinal) ? DBNull.Value : inner.GetValue(ordinal), types[ordinal]);
+                return JetTypes.ToJet(row[ordinal], types[ordinal]);
             }
             catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
             {
@@ -114,7 +128,7 @@ namespace System.Data.OleDb
             return n;
         }
 
-        public override bool IsDBNull(int ordinal) => inner.IsDBNull(ordinal);
+        public override bool IsDBNull(int ordinal) => row[ordinal] == DBNull.Value;
         public override object this[int ordinal] => GetValue(ordinal);
         public override object this[string name] => GetValue(GetOrdinal(name));
 
@@ -131,8 +145,16 @@ namespace System.Data.OleDb
         public override int GetInt32(int ordinal) => Get<int>(ordinal);
         public override long GetInt64(int ordinal) => Get<long>(ordinal);
         public override string GetString(int ordinal) => Get<string>(ordinal);
-        public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) => inner.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length);
-        public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) => inner.GetChars(ordinal, dataOffset, buffer, bufferOffset, length);
+        public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) => Copy((byte[])row[ordinal], dataOffset, buffer, bufferOffset, length);
+        public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) => Copy(GetString(ordinal).ToCharArray(), dataOffset, buffer, bufferOffset, length);
+
+        private static long Copy<T>(T[] source, long offset, T[] buffer, int bufferOffset, int length)
+        {
+            if (buffer == null) return source.Length;
+            int n = (int)Math.Max(0, Math.Min(length, source.Length - offset));
+            Array.Copy(source, offset, buffer, bufferOffset, n);
+            return n;
+        }
         public override IEnumerator GetEnumerator() => new DbEnumerator(this, false);
 
         /// <summary>Column metadata in the OleDb layout (ColumnName first, DataType sixth).</summary>

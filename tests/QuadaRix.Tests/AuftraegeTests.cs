@@ -132,8 +132,10 @@ namespace QuadaRix.Tests
     }
 
     [Collection("Datenbank")]
-    public class AuftraegeTests
+    public class AuftraegeTests : IDisposable
     {
+        public void Dispose() => DatenbankFixture.doObjekteAbschliessen();
+
         private readonly DatenbankFixture fixture;
         private readonly ClassAuftrag cAft = new ClassAuftrag();
         private Exception ex = new Exception();

@@ -19,8 +19,10 @@ namespace QuadaRix.Tests
     /// Konstruktor setzt.
     /// </summary>
     [Collection("Datenbank")]
-    public class BerichteTests
+    public class BerichteTests : IDisposable
     {
+        public void Dispose() => DatenbankFixture.doObjekteAbschliessen();
+
         private const BindingFlags kALLE = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         private static readonly DateTime dtMontag = Auftragsdaten.dtMontag;
         private static readonly DateTime dtMaerz = new DateTime(2024, 3, 1);

@@ -57,6 +57,7 @@ namespace QuadaRix.Tests
         /// </summary>
         public void doNeueDatenbank(bool bAufNeuesteVersion = true)
         {
+            doObjekteAbschliessen();
             ClassStaticDB.closeAllConnections();
             doErstelleDatenbank(DbDatei, "Zeitwirtschaft.sql");
             ClassStaticDB.doInitDbCntAndConnect();
@@ -64,6 +65,16 @@ namespace QuadaRix.Tests
             {
                 doUpdateAufNeuesteVersion();
             }
+        }
+
+        /// <summary>
+        /// ClassOberAuftrag gibt seine Verbindung im Finalizer zurück (closeConnection); die
+        /// ausstehenden Finalizer laufen hier, nicht später während eines anderen Tests.
+        /// </summary>
+        public static void doObjekteAbschliessen()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
 
         /// <summary>
@@ -140,6 +151,7 @@ namespace QuadaRix.Tests
             try
             {
                 Directory.Delete(Ordner, true);
+                Directory.Delete(Umgebung.strBenutzerOrdner, true);
             }
             catch (IOException)
             {

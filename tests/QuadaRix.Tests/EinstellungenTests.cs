@@ -7,38 +7,13 @@ using Xunit;
 namespace QuadaRix.Tests
 {
     /// <summary>
-    /// Optionen der Seite PageEinstellungen über ClassSettings. Sie stehen in der user.config des
-    /// Windows-Benutzers; der Test stellt die Datei danach wieder her, wie sie war.
+    /// Optionen der Seite PageEinstellungen über ClassSettings, gespeichert in der user.config
+    /// des Benutzers (während der Tests in einem temporären Ordner, siehe Umgebung).
     /// </summary>
     [Collection("Datenbank")]
-    public class EinstellungenTests : IDisposable
+    public class EinstellungenTests
     {
-        private readonly string strUserConfig;
-        private readonly byte[] arrVorher;
-
-        public EinstellungenTests()
-        {
-            strUserConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
-            arrVorher = File.Exists(strUserConfig) ? File.ReadAllBytes(strUserConfig) : null;
-        }
-
-        public void Dispose()
-        {
-            if (arrVorher != null)
-            {
-                File.WriteAllBytes(strUserConfig, arrVorher);
-            }
-            else if (File.Exists(strUserConfig))
-            {
-                File.Delete(strUserConfig);
-                // die Ordner, die erst das Speichern angelegt hat
-                for (DirectoryInfo di = new FileInfo(strUserConfig).Directory; di != null && di.GetFileSystemInfos().Length == 0; di = di.Parent)
-                {
-                    di.Delete();
-                }
-            }
-            Settings.Default.Reload();
-        }
+        private readonly string strUserConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
 
         [Fact]
         public void Optionen_gelten_nach_dem_Speichern_auch_neu_gelesen()

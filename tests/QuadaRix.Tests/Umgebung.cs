@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 
 namespace QuadaRix.Tests
@@ -6,6 +7,8 @@ namespace QuadaRix.Tests
     /// <summary>
     /// Richtet die Server-Einstellungen des Programms auf die lokalen Dienste, die .ci/run
     /// startet (FTP zwftp/zwftp, MariaDB zw/zw auf 127.0.0.1), bevor eine Klasse sie liest.
+    /// Die Einstellungen je Benutzer (user.config, Fensterposition) liegen während des Laufs in
+    /// einem temporären Ordner.
     /// </summary>
     internal static class Umgebung
     {
@@ -19,9 +22,13 @@ namespace QuadaRix.Tests
         public const string kMYSQL_WEB_DB = "zw_web";
         public const string kMYSQL_STAMM_DB = "zw_master";
 
+        public static readonly string strBenutzerOrdner = Path.Combine(Path.GetTempPath(), "zw-test-benutzer-" + Guid.NewGuid().ToString("N"));
+
         [ModuleInitializer]
         internal static void doInit()
         {
+            Directory.CreateDirectory(strBenutzerOrdner);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", strBenutzerOrdner);
             foreach (string strArt in new[] { "LIZENZ", "SICHERUNG" })
             {
                 Environment.SetEnvironmentVariable("ZEITWIRTSCHAFT_" + strArt + "_FTP_SERVER", kFTP_SERVER);
