@@ -459,66 +459,18 @@ namespace QuadaRix {
     /// <summary>
     /// DataContext der Seite PageMitarbeiter; die Seite bindet keine Eingabefelder, daher gibt es nichts zu prüfen.
     /// </summary>
-    public class ValidateMa : INotifyPropertyChanged, IDataErrorInfo {
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
-            if (PropertyChanged != null) {
-                PropertyChanged(this, e);
-            }
-        }
-
-        public string this[string propertyName] {
-            get { return null; }
-        }
-
-        public string Error {
-            get { return null; }
-        }
+    public class ValidateMa {
     }
 
     /// <summary>
     /// DataContext der Seite PageFuncGruppen_; die Seite bindet keine Eingabefelder, daher gibt es nichts zu prüfen.
     /// </summary>
-    public class ValidateGruppe : INotifyPropertyChanged, IDataErrorInfo {
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
-            if (PropertyChanged != null) {
-                PropertyChanged(this, e);
-            }
-        }
-
-        public string this[string propertyName] {
-            get { return null; }
-        }
-
-        public string Error {
-            get { return null; }
-        }
+    public class ValidateGruppe {
     }
 
     /// <summary>
-    /// DataContext der Seite PageAuftrag/PageAuftragRename; die Seite bindet keine Eingabefelder, daher gibt es nichts zu prüfen.
+    /// DataContext der Seiten PageAuftrag und PageAuftragRename; sie binden keine Eingabefelder, daher gibt es nichts zu prüfen.
     /// </summary>
-    public class ValidateAuftrag : INotifyPropertyChanged, IDataErrorInfo {
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
-            if (PropertyChanged != null) {
-                PropertyChanged(this, e);
-            }
-        }
-
-        public string this[string propertyName] {
-            get { return null; }
-        }
-
-        public string Error {
-            get { return null; }
-        }
+    public class ValidateAuftrag {
     }
 }
