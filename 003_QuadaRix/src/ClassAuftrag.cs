@@ -3,11 +3,8 @@ using System.Data;
 using System.Data.OleDb;
 using System.Reflection;
 using System.Text;
-using System.Windows.Documents;
-using System.Windows.Media;
 
 using gh_lib;
-using QuadaRix.Berichte;
 using QuadaRix.db;
 using QuadaRix.SQL;
 
@@ -17,7 +14,7 @@ namespace QuadaRix
     /// Holds one order record. The table follows the order number: a number with '#' is a
     /// sub-order in TUnterAft, every other number is in TAft.
     /// </summary>
-    internal class ClassAuftrag : iSQL
+    internal class ClassAuftrag
     {
         private Class_Sql_AuftragAllg.s_satz satz;
         private ClassMyLib myLib = new ClassMyLib();
@@ -283,104 +280,6 @@ namespace QuadaRix
             if (bAuftragsFilter)
                 sbQry.Append(" AND ").Append(Class_Sql_AuftragAllg.getSqlWhereKdNr(strTab, lKndNr.ToString()));
             return sbQry;
-        }
-        #endregion
-
-        #region iSQL
-        public DataTable myListTable()
-        {
-            string strSql = Class_Sql_AuftragAllg.getSqlQry(Class_Sql_AuftragAllg.e_QryTable.select_AftUnion);
-            DataTable dTab = myLib.doFillDataTable(ClassStaticDB.getConnection(), strSql);
-            ClassStaticDB.closeConnection();
-            return dTab;
-        }
-
-        int iSQL.myChkDuplicateKey(ref object satzAft)
-        {
-            Class_Sql_AuftragAllg.s_key keyAft = ((Class_Sql_AuftragAllg.s_satz)satzAft).keyAft;
-            return myChkDuplicateKey(ref keyAft);
-        }
-
-        ClassMyLib.myRC iSQL.myInsert(ref object satzAft, ref Exception ex)
-        {
-            Class_Sql_AuftragAllg.s_satz satzNeu = (Class_Sql_AuftragAllg.s_satz)satzAft;
-            return myInsert(ref satzNeu, ref ex);
-        }
-
-        ClassMyLib.myRC iSQL.myUpdate(ref object satzAft, ref Exception ex)
-        {
-            Class_Sql_AuftragAllg.s_satz satzNeu = (Class_Sql_AuftragAllg.s_satz)satzAft;
-            return myUpdate(ref satzNeu, ref ex);
-        }
-
-        object iSQL.myGetCurrentRecord()
-        {
-            return satz;
-        }
-
-        public string getQryCount()
-        {
-            return Class_Sql_Auftrag.getQryCount();
-        }
-
-        public string getQryMax()
-        {
-            return Class_Sql_Auftrag.getQryMaxAftNr();
-        }
-
-        public string getSqlWhere(string strWhere)
-        {
-            return Class_Sql_AuftragAllg.getSqlWhere(new Class_Sql_AuftragAllg.s_key() { strAftNr = strWhere });
-        }
-
-        /// <summary>
-        /// Liste aller Aufträge und Unteraufträge: Nr., Datum, Kunden-Nr., Bezeichnung.
-        /// </summary>
-        public FlowDocument myGetFlowDocument()
-        {
-            DataTable dTab = myListTable();
-            FlowDocument myDoc = new FlowDocument();
-            ClassBrushes myBrushes = new ClassBrushes();
-            myDoc.FontSize = myBrushes.sB.dFontSizeBericht;
-            myDoc.FontWeight = myBrushes.sB.fontWeight;
-            myDoc.FontFamily = new FontFamily(ClassSettings.doGetSchriftart());
-
-            myTableChgHeader(ref dTab);
-            TableRowGroup rowGroup = new TableRowGroup();
-            rowGroup.Rows.Add(myTableRowHeader(ref dTab));
-            foreach (DataRow row in dTab.Rows)
-            {
-                TableRow tableRow = new TableRow();
-                for (int i = Class_Sql_AuftragAllg.KCOL_kAftNr; i <= Class_Sql_AuftragAllg.KCOL_kAftBz; i++)
-                    tableRow.Cells.Add(new TableCell(myGetParagraph(row[i].ToString())));
-                rowGroup.Rows.Add(tableRow);
-            }
-            Table dataTable = new Table();
-            dataTable.RowGroups.Add(rowGroup);
-            myDoc.Blocks.Add(dataTable);
-            dTab.Dispose();
-            return myDoc;
-        }
-
-        public Paragraph myGetParagraph(string strFeld)
-        {
-            return new Paragraph(new Run(strFeld));
-        }
-
-        public TableRow myTableRowHeader(ref DataTable tbl)
-        {
-            TableRow tableRow = new TableRow();
-            for (int i = Class_Sql_AuftragAllg.KCOL_kAftNr; i <= Class_Sql_AuftragAllg.KCOL_kAftBz; i++)
-                tableRow.Cells.Add(new TableCell(myGetParagraph(tbl.Columns[i].ColumnName)));
-            return tableRow;
-        }
-
-        public void myTableChgHeader(ref DataTable tbl)
-        {
-            tbl.Columns[Class_Sql_AuftragAllg.KCOL_kAftNr].ColumnName = "Auftrags-Nr.";
-            tbl.Columns[Class_Sql_AuftragAllg.KCOL_kAftDt].ColumnName = "Datum";
-            tbl.Columns[Class_Sql_AuftragAllg.KCOL_kAftKndNr].ColumnName = "Kunden-Nr.";
-            tbl.Columns[Class_Sql_AuftragAllg.KCOL_kAftBz].ColumnName = "Bezeichnung";
         }
         #endregion
     }

@@ -374,11 +374,18 @@ namespace QuadaRix
 
         public static DrawingVisual myGetHeader(Boolean bShowPageNr, int pageNumber, int PageCount)
         {
+            return myGetHeader(bShowPageNr, pageNumber, ClassTexte.getHeaderKundenstamm());
+        }
+
+        /// <summary>
+        /// Kopfzeile beim Drucken: strHeader, mit Seitenzahl davor
+        /// </summary>
+        public static DrawingVisual myGetHeader(Boolean bShowPageNr, int pageNumber, String strHeader)
+        {
             DrawingVisual visual = new DrawingVisual();
             using (DrawingContext dc = visual.RenderOpen())
             {
                 Typeface typeface = ClassTexte.getTypeFace();
-                String strHeader = ClassTexte.getHeaderKundenstamm();
                 FormattedText text;
                 if (bShowPageNr)
                     text = new FormattedText("Seite " + (pageNumber + 1).ToString() + " " + strHeader, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeface, 18, Brushes.Black);

@@ -191,30 +191,13 @@ namespace QuadaRix
         public FlowDocument myGetFlowDocument_WochenStunden(ClassBericht_Parameter.s_paramBericht sParam)
         {
             ClassBericht_WochenStd clBer = new ClassBericht_WochenStd(sParam);
-            return myGetFlowDocument(clBer.myFillTable());
+            return ClassStdAuftrag.doGetFlowDocument(clBer.myFillTable());
         }
 
         public FlowDocument myGetFlowDocument_WochenBericht(ClassBericht_Parameter.s_paramBericht sParam)
         {
             ClassBericht_WochenTage clBer = new ClassBericht_WochenTage(sParam);
-            return myGetFlowDocument(clBer.myFillTable(sParam));
-        }
-
-        /// <summary>
-        /// wie ClassKostenstelle.myGetFlowDocument_ArbGang: Schrift aus den Einstellungen, eine Tabelle
-        /// </summary>
-        private FlowDocument myGetFlowDocument(Table tblBericht)
-        {
-            FlowDocument flowDoc = new FlowDocument();
-            ClassBrushes clBru = new ClassBrushes();
-
-            flowDoc.FontSize = clBru.sB.dFontSizeBericht;
-            flowDoc.FontWeight = clBru.sB.fontWeight;
-            flowDoc.FontFamily = new System.Windows.Media.FontFamily(ClassSettings.doGetSchriftart());
-            flowDoc.Blocks.Add(tblBericht);
-            flowDoc.Background = clBru.sB.flowDoc_Background;
-
-            return flowDoc;
+            return ClassStdAuftrag.doGetFlowDocument(clBer.myFillTable(sParam));
         }
         #endregion Berichte
     }

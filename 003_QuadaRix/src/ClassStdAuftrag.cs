@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
-using System.Globalization;
-using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 
@@ -121,19 +119,7 @@ namespace QuadaRix
         /// </summary>
         public static DrawingVisual myGetHeader(bool bShowPageNr, int pageNumber, int PageCount)
         {
-            DrawingVisual visual = new DrawingVisual();
-            using (DrawingContext dc = visual.RenderOpen())
-            {
-                Typeface typeface = ClassTexte.getTypeFace();
-                string strHeader = ClassStaticParam.getNameBericht();
-                FormattedText text;
-                if (bShowPageNr)
-                    text = new FormattedText("Seite " + (pageNumber + 1).ToString() + " " + strHeader, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeface, 18, Brushes.Black);
-                else
-                    text = new FormattedText(strHeader, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeface, 18, Brushes.Black);
-                dc.DrawText(text, new Point(0, -48));
-            }
-            return visual;
+            return ClassKunde.myGetHeader(bShowPageNr, pageNumber, ClassStaticParam.getNameBericht());
         }
         #endregion
     }
