@@ -266,9 +266,11 @@ namespace gh_lib
         }
 
         /// <summary>
-        /// Entschlüsselt das Datenbank-Passwort aus der Lizenzdatei. Schlüssel und Verfahren
-        /// gehören zum Lizenz-Server und liegen nicht vor: die Antwort ist false, strKlar nennt
-        /// den Grund.
+        /// Ersatz für die Entschlüsselung des Web-Datenbank-Passworts aus der Lizenzdatei
+        /// (classLizenzWorker.myReadXml). Schlüssel und Verfahren gehören zum Lizenz-Server des
+        /// Herstellers, der hier nicht nachgebaut wird: die Antwort ist immer false, strKlar nennt
+        /// den Grund. Eine Lizenzdatei mit Passwort speichert damit "Fehler beim Entschluesseln"
+        /// als Web-Kennwort (Berechtigung 810007).
         /// </summary>
         public bool DoEntschluesseln(string strVerschluesselt, ref string strKlar)
         {

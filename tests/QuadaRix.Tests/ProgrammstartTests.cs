@@ -57,6 +57,24 @@ namespace QuadaRix.Tests
         }
 
         [Fact]
+        public void Startfenster_und_Startseite_liegen_wo_das_Programm_sie_sucht()
+        {
+            // App.xaml: StartupUri="MainWindow.xaml" gilt relativ zur Wurzel der Ressourcen
+            Assembly programm = typeof(ClassStaticDB).Assembly;
+            using (Stream st = programm.GetManifestResourceStream("QuadaRix.g.resources"))
+            using (System.Resources.ResourceReader reader = new System.Resources.ResourceReader(st))
+            {
+                System.Collections.IDictionaryEnumerator e = reader.GetEnumerator();
+                System.Collections.Generic.List<string> lNamen = new System.Collections.Generic.List<string>();
+                while (e.MoveNext()) lNamen.Add((string)e.Key);
+                Assert.Contains("mainwindow.baml", lNamen);
+                Assert.Contains("pages/pagestart.baml", lNamen);
+            }
+            // PageStart.myLoadStartPage ohne Internet
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(programm.Location), "gh_start.html")));
+        }
+
+        [Fact]
         public void Programmstart_ohne_Datenbankdatei_verlangt_neue_Namen()
         {
             ClassStaticDB.closeAllConnections();

@@ -314,18 +314,19 @@ namespace QuadaRix.Container
 
                 // ---- Kundennr und den Lizenzschlüssel mit Stammdaten vergleichen
                 gh_liz.ClassRegistry itsRegistry = new gh_liz.ClassRegistry();
-                strLizenzNrRegistriert = itsRegistry.doReadRegistryLizenz();
-                if (string.IsNullOrEmpty(strLizenzNrRegistriert))
+                string strLizenzNr = itsRegistry.doReadRegistryLizenz();
+                if (string.IsNullOrEmpty(strLizenzNr))
                 {
                     return enumLizenzInfo.enuKeineLizenzInRegistry;
                 }
 
                 gh_liz.ClassLicense objClass_Lic = new gh_liz.ClassLicense(strKundennr);
-                if (!string.IsNullOrEmpty(strLizenzNrRegistriert))
+                if (!string.IsNullOrEmpty(strLizenzNr))
                 {
-                    if (objClass_Lic.chkLicense(strLizenzNrRegistriert))
+                    if (objClass_Lic.chkLicense(strLizenzNr))
                     {
                         // ---- ok, weiter:
+                        strLizenzNrRegistriert = strLizenzNr;
                         return this.doLizenzCheck_ServerData();
                     }
                 }
