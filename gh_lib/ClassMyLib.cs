@@ -56,12 +56,17 @@ namespace gh_lib
         }
 
         #region Datenzugriff
-        private OleDbCommand myGetCommand(OleDbConnection con, OleDbTransaction tran, string strSql)
+        /// <summary>aWerte: die Werte der ?-Parameter in ihrer Reihenfolge</summary>
+        private OleDbCommand myGetCommand(OleDbConnection con, OleDbTransaction tran, string strSql, params object[] aWerte)
         {
             OleDbCommand cmd = new OleDbCommand(strSql, con);
             if (tran != null)
             {
                 cmd.Transaction = tran;
+            }
+            foreach (object oWert in aWerte)
+            {
+                cmd.Parameters.AddWithValue("?", oWert);
             }
             return cmd;
         }
@@ -82,12 +87,13 @@ namespace gh_lib
         }
 
         /// <summary>
-        /// Liest ein SELECT in eine neue Tabelle; iMaxRows > 0 begrenzt die Zeilenzahl.
+        /// Liest ein SELECT in eine neue Tabelle; iMaxRows > 0 begrenzt die Zeilenzahl,
+        /// aWerte sind die Werte der ?-Parameter.
         /// </summary>
-        public DataTable doFillDataTable(OleDbConnection con, OleDbTransaction tran, string strSql, int iMaxRows)
+        public DataTable doFillDataTable(OleDbConnection con, OleDbTransaction tran, string strSql, int iMaxRows, params object[] aWerte)
         {
             DataTable dt = new DataTable();
-            using (OleDbCommand cmd = myGetCommand(con, tran, strSql))
+            using (OleDbCommand cmd = myGetCommand(con, tran, strSql, aWerte))
             using (OleDbDataReader dr = cmd.ExecuteReader())
             {
                 for (int i = 0; i < dr.FieldCount; i++)

@@ -192,7 +192,7 @@ namespace drarorel
             try
             {
                 StringBuilder sbSql = new StringBuilder("select * from ").Append(kTAB_WEB_LIZENZ);
-                sbSql.Append(" where KndNr = ").Append(lKdNr);
+                sbSql.Append(" where KndNr = ?");
                 if (!string.IsNullOrEmpty(strWhere))
                 {
                     sbSql.Append(" and (").Append(strWhere).Append(")");
@@ -201,7 +201,7 @@ namespace drarorel
                 using (MySqlConnection con = myOpenMySql())
                 {
                     fcon.Open();
-                    using (DataTable dt = new ClassMyLib().doFillDataTable(fcon, sbSql.ToString()))
+                    using (DataTable dt = new ClassMyLib().doFillDataTable(fcon, null, sbSql.ToString(), 0, Convert.ToInt32(lKdNr)))
                     using (MySqlTransaction tran = con.BeginTransaction())
                     using (MySqlCommand cmd = new MySqlCommand("DELETE FROM `" + kTAB_WEB_LIZENZ + "` WHERE KndNr = @KndNr", con, tran))
                     {

@@ -20,9 +20,7 @@ namespace QuadaRix
         /// </summary>
         public enum enumFeldNamen
         {
-            MaNr = Class_Sql_Mitarbeiter.KCOL_MANR, MaAnr, MaNNm, MaVNm, MaStr, MaHsNr, MaPlz, MaOrt,
-            MaTel1, MaTel2, MaFax, MaGebDt, MaEinDt, MaAusDt, MaFkt, MaAendDt, MaStt, MaWAZ,
-            MaWebBenutzer, MaWebPw, MaWebAdminKz, MaMailadrHandwerker, ArbZeit
+            MaNr = Class_Sql_Mitarbeiter.KCOL_MANR
         }
 
         private Class_Sql_Mitarbeiter.s_satz satz;

@@ -178,7 +178,6 @@ namespace System.Data.OleDb
             for (int k = 0; k < flat.Count; k++)
             {
                 if (flat[k].K != TK.Param) continue;
-                if (flat[k].T.StartsWith("@@")) { flat[k] = Node.W("last_insert_rowid()"); continue; }  // SELECT @@IDENTITY
                 if (flat[k].T == "?" || !named.TryGetValue(flat[k].T, out int idx))
                 {
                     idx = next++;
@@ -195,8 +194,6 @@ namespace System.Data.OleDb
             if (s[0].Is("CREATE") && s.Count > 1 && s[1].Is("TABLE")) CreateTable(s);
             else if (s[0].Is("CREATE") && s.Count > 2 && (s[1].Is("INDEX") || s[1].Is("UNIQUE"))) CreateIndex(s);
             else if (s[0].Is("ALTER") && s.Count > 3 && s[1].Is("TABLE")) AlterTable(s);
-            else if (s[0].Is("DROP") && s.Count == 5 && s[1].Is("INDEX") && s[3].Is("ON"))
-            { r.Main = "DROP INDEX " + Q(s[4].T + "." + s[2].T); r.SchemaChanged = true; }
             else if (s[0].Is("SELECT") && s.Any(n => n.Is("INTO"))) { s = Rw(s); SelectInto(s, s.FindIndex(n => n.Is("INTO"))); }
             else
             {
@@ -270,7 +267,6 @@ namespace System.Data.OleDb
                     s[i] = new Node(TK.Str, JetTypes.Canonical(d));
                 }
                 else if ((n.Is("TRUE") || n.Is("FALSE")) && !qualified) s[i] = new Node(TK.Num, n.Is("TRUE") ? "-1" : "0");
-                else if (n.Is("DISTINCTROW")) s[i] = Node.W("DISTINCT");
                 else if ((n.Is("Now") || n.Is("Date")) && next?.K == TK.Group && next.Kids.Count == 0 && !qualified)
                     s[i] = Node.W(n.Is("Now") ? "jet_now" : "jet_date");
                 else if (n.Is("SWITCH") && next?.K == TK.Group)
@@ -332,8 +328,6 @@ namespace System.Data.OleDb
                     if (ColumnEndingAt(s, i - 1, out _)?.Type == typeof(DateTime)) ToDateLiteral(s[i + 1]);
                     if (ColumnStartingAt(s, i + 1)?.Type == typeof(DateTime)) ToDateLiteral(s[i - 1]);
                 }
-                else if (s[i].Is("BETWEEN") && i + 3 < s.Count && ColumnEndingAt(s, i - 1, out _)?.Type == typeof(DateTime))
-                { ToDateLiteral(s[i + 1]); ToDateLiteral(s[i + 3]); }
             }
         }
 
@@ -404,7 +398,7 @@ namespace System.Data.OleDb
                 var args = Commas(e[1].Kids);
                 switch (e[0].T.ToLowerInvariant())
                 {
-                    case "count": case "len": t = typeof(int); break;
+                    case "count": t = typeof(int); break;
                     case "avg": t = typeof(double); break;
                     case "max": case "min": case "first": case "last": t = Infer(args[0]).Item1; break;
                     case "sum":
@@ -413,10 +407,9 @@ namespace System.Data.OleDb
                         else if (t == typeof(short) || t == typeof(byte)) t = typeof(int);
                         break;
                     case "jet_now": case "jet_date": case "dateadd": t = typeof(DateTime); break;
-                    case "datepart": case "year": case "month": case "day": t = typeof(short); break;
+                    case "datepart": case "year": t = typeof(short); break;
                     case "isnumeric": t = typeof(bool); break;
-                    case "left": case "right": case "mid": case "ucase": case "lcase": case "trim": case "ltrim":
-                    case "rtrim": case "jet_cat": t = typeof(string); break;
+                    case "left": case "right": case "trim": case "ltrim": case "rtrim": case "jet_cat": t = typeof(string); break;
                 }
             }
             else if (e.Count > 0 && e[0].Is("CASE"))
@@ -541,7 +534,7 @@ namespace System.Data.OleDb
                 else if (n.Is("DEFAULT") && i < d.Count)
                 {
                     var e = new List<Node> { d[i++] };
-                    while (i < d.Count && !(d[i].Is("NOT") || d[i].Is("NULL") || d[i].Is("PRIMARY") || d[i].Is("UNIQUE") || d[i].Is("CONSTRAINT") || d[i].Is("REFERENCES") || d[i].Is("WITH")))
+                    while (i < d.Count && !(d[i].Is("NOT") || d[i].Is("NULL") || d[i].Is("PRIMARY") || d[i].Is("UNIQUE") || d[i].Is("CONSTRAINT") || d[i].Is("REFERENCES")))
                         e.Add(d[i++]);
                     e = Rw(e);
                     bool literal = e.Count == 1 && (e[0].K == TK.Str || e[0].K == TK.Num || e[0].Is("NULL"));
@@ -551,7 +544,6 @@ namespace System.Data.OleDb
                 else if (n.Is("UNIQUE")) { sb.Append(" UNIQUE"); keyOrUnique = true; }
                 else if (n.Is("CONSTRAINT") && i < d.Count) i++;                  // the constraint's name
                 else if (n.Is("REFERENCES")) { while (i < d.Count && (d[i].IsName || d[i].K == TK.Group)) i++; }  // foreign key: ignored
-                else if (n.Is("WITH") && i < d.Count) i++;                         // WITH COMPRESSION / COMP
                 else throw new OleDbException("Syntax error in field definition near '" + (n.T ?? Emit(new[] { n })) + "'.");
             }
             if (JetTypes.IsText(decl)) sb.Append(" COLLATE NOCASE");             // Jet compares text without case
@@ -644,10 +636,6 @@ namespace System.Data.OleDb
                 if (t.Find(p[0].T) == null) throw new OleDbException("Field '" + p[0].T + "' not found in table '" + table + "'.");
                 r.Pre.AddRange(con.Rebuild(t, p[0].T, def));
             }
-            else if (verb.Is("DROP") && rest.Count > 1 && rest[0].Is("CONSTRAINT"))
-                r.Main = "DROP INDEX IF EXISTS " + Q(table + "." + rest[1].T);
-            else if (verb.Is("DROP"))
-                r.Main = "ALTER TABLE " + Q(table) + " DROP COLUMN " + Q(rest[rest.Count - 1].T);
             else throw new OleDbException("Syntax error in ALTER TABLE statement.");
         }
         #endregion

@@ -168,7 +168,7 @@ namespace System.Data.OleDb
             return v;
         }
 
-        /// <summary>A value as text, the way Jet converts it for &amp;, Left, Len...</summary>
+        /// <summary>A value as text, the way Jet converts it for &amp;, Left, Right</summary>
         public static string JetString(object v)
         {
             switch (v)
@@ -221,13 +221,6 @@ namespace System.Data.OleDb
             throw new ArgumentException("Invalid procedure call: DatePart('" + interval + "')");
         }
 
-        static string Mid(string s, int start, int len)
-        {
-            if (s == null) return null;
-            int st = Math.Min(Math.Max(start, 1) - 1, s.Length);
-            return s.Substring(st, Math.Min(len, s.Length - st));
-        }
-
         /// <summary>Registers the Jet functions the rewritten SQL calls.</summary>
         public static void Register(SqliteConnection c)
         {
@@ -237,16 +230,10 @@ namespace System.Data.OleDb
                 : Canonical(DateAdd(Convert.ToString(i), Convert.ToDouble(n, CultureInfo.InvariantCulture), ToDate(d))));
             c.CreateFunction("DatePart", (object i, object d) => IsNull(d) ? (int?)null : DatePart(Convert.ToString(i), ToDate(d)));
             c.CreateFunction("Year", (object d) => IsNull(d) ? (int?)null : ToDate(d).Year);
-            c.CreateFunction("Month", (object d) => IsNull(d) ? (int?)null : ToDate(d).Month);
-            c.CreateFunction("Day", (object d) => IsNull(d) ? (int?)null : ToDate(d).Day);
             c.CreateFunction("IsNumeric", (object v) => v is long || v is double
                 || (v is string s && s.Trim().Length > 0 && double.TryParse(s, NumberStyles.Any, CultureInfo.CurrentCulture, out _)) ? -1 : 0);
             c.CreateFunction("Left", (object s, object n) => JetString(s) is string t ? t.Substring(0, Math.Min(t.Length, Convert.ToInt32(n))) : null);
             c.CreateFunction("Right", (object s, object n) => JetString(s) is string t ? t.Substring(t.Length - Math.Min(t.Length, Convert.ToInt32(n))) : null);
-            c.CreateFunction("Mid", (object[] a) => Mid(JetString(a[0]), Convert.ToInt32(a[1]), a.Length > 2 ? Convert.ToInt32(a[2]) : int.MaxValue));
-            c.CreateFunction("Len", (object s) => JetString(s)?.Length);
-            c.CreateFunction("UCase", (object s) => JetString(s)?.ToUpper(CultureInfo.CurrentCulture));
-            c.CreateFunction("LCase", (object s) => JetString(s)?.ToLower(CultureInfo.CurrentCulture));
             // Jet's &: Null counts as "", the result is Null only when every operand is Null.
             c.CreateFunction("jet_cat", (object[] a) =>
             {

@@ -1,6 +1,6 @@
 // Stand-in for the Jet/ACE OLE DB provider used where Windows' OleDb is absent, over SQLite:
 // commands (the Access SQL is rewritten by JetSql, then run by Microsoft.Data.Sqlite),
-// parameters (positional ? markers as with OleDb), and the data adapter.
+// parameters (positional ? markers as with OleDb).
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -16,9 +16,7 @@ namespace System.Data.OleDb
         private readonly OleDbParameterCollection parameters = new OleDbParameterCollection();
 
         public OleDbCommand() { }
-        public OleDbCommand(string cmdText) { CommandText = cmdText; }
         public OleDbCommand(string cmdText, OleDbConnection connection) { CommandText = cmdText; this.connection = connection; }
-        public OleDbCommand(string cmdText, OleDbConnection connection, OleDbTransaction transaction) : this(cmdText, connection) { this.transaction = transaction; }
 
         public override string CommandText { get; set; }
         public override int CommandTimeout { get; set; } = 30;
@@ -35,8 +33,7 @@ namespace System.Data.OleDb
 
         public override void Cancel() { }
         public override void Prepare() { }
-        public new OleDbParameter CreateParameter() => new OleDbParameter();
-        protected override DbParameter CreateDbParameter() => CreateParameter();
+        protected override DbParameter CreateDbParameter() => new OleDbParameter();
 
         /// <summary>Checks connection and transaction as OleDb does, and rewrites the text.</summary>
         private Translated Start(string method)
@@ -63,7 +60,7 @@ namespace System.Data.OleDb
             {
                 int p = t.ParamOrder[i];
                 if (p >= parameters.Count) throw new OleDbException("No value given for one or more required parameters.");
-                c.Parameters.AddWithValue("@p" + (i + 1), JetTypes.ToSqlite(parameters[p].Value, t.DateParams.Contains(i) || parameters[p].IsDate));
+                c.Parameters.AddWithValue("@p" + (i + 1), JetTypes.ToSqlite(parameters[p].Value, t.DateParams.Contains(i)));
             }
             return c;
         }
@@ -131,21 +128,8 @@ namespace System.Data.OleDb
 
     public sealed class OleDbParameter : DbParameter
     {
-        private OleDbType? oleDbType;
-
         public OleDbParameter() { }
         public OleDbParameter(string name, object value) { ParameterName = name; Value = value; }
-        public OleDbParameter(string name, OleDbType dataType) { ParameterName = name; OleDbType = dataType; }
-        public OleDbParameter(string name, OleDbType dataType, int size) : this(name, dataType) { Size = size; }
-
-        public OleDbType OleDbType
-        {
-            get => oleDbType ?? (Value is DateTime ? OleDbType.Date : Value is int ? OleDbType.Integer : Value is double ? OleDbType.Double
-                : Value is decimal ? OleDbType.Decimal : Value is bool ? OleDbType.Boolean : OleDbType.VarWChar);
-            set => oleDbType = value;
-        }
-
-        internal bool IsDate => oleDbType == OleDbType.Date || oleDbType == OleDbType.DBDate || oleDbType == OleDbType.DBTimeStamp;
 
         public override DbType DbType { get; set; } = DbType.String;
         public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;
@@ -155,7 +139,7 @@ namespace System.Data.OleDb
         public override string SourceColumn { get; set; } = "";
         public override bool SourceColumnNullMapping { get; set; }
         public override object Value { get; set; }
-        public override void ResetDbType() { oleDbType = null; }
+        public override void ResetDbType() { }
     }
 
     public sealed class OleDbParameterCollection : DbParameterCollection
@@ -163,12 +147,8 @@ namespace System.Data.OleDb
         private readonly List<OleDbParameter> list = new List<OleDbParameter>();
 
         public new OleDbParameter this[int index] { get => list[index]; set => list[index] = value; }
-        public new OleDbParameter this[string name] { get => list[IndexOf(name)]; set => list[IndexOf(name)] = value; }
 
-        public OleDbParameter Add(OleDbParameter p) { list.Add(p); return p; }
-        public OleDbParameter Add(string name, OleDbType type) => Add(new OleDbParameter(name, type));
-        public OleDbParameter Add(string name, OleDbType type, int size) => Add(new OleDbParameter(name, type, size));
-        public OleDbParameter AddWithValue(string name, object value) => Add(new OleDbParameter(name, value));
+        public OleDbParameter AddWithValue(string name, object value) { OleDbParameter p = new OleDbParameter(name, value); list.Add(p); return p; }
 
         public override int Add(object value) { list.Add((OleDbParameter)value); return list.Count - 1; }
         public override void AddRange(Array values) { foreach (object v in values) Add(v); }
@@ -189,14 +169,5 @@ namespace System.Data.OleDb
         protected override DbParameter GetParameter(string name) => list[IndexOf(name)];
         protected override void SetParameter(int index, DbParameter value) => list[index] = (OleDbParameter)value;
         protected override void SetParameter(string name, DbParameter value) => list[IndexOf(name)] = (OleDbParameter)value;
-    }
-
-    public sealed class OleDbDataAdapter : DbDataAdapter
-    {
-        public OleDbDataAdapter() { }
-        public OleDbDataAdapter(OleDbCommand selectCommand) { SelectCommand = selectCommand; }
-        public OleDbDataAdapter(string selectCommandText, OleDbConnection selectConnection) { SelectCommand = new OleDbCommand(selectCommandText, selectConnection); }
-
-        public new OleDbCommand SelectCommand { get => (OleDbCommand)base.SelectCommand; set => base.SelectCommand = value; }
     }
 }

@@ -269,7 +269,6 @@ namespace System.Data.OleDb
             return dt;
         }
 
-        public override DataTable GetSchema(string collectionName) => GetSchema(collectionName, null);
         #endregion
     }
 

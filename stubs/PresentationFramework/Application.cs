@@ -20,8 +20,6 @@ namespace System.Windows
         /// <summary>Die Antwort auf jede Frage</summary>
         public static MessageBoxResult Antwort { get; set; } = MessageBoxResult.None;
 
-        public static MessageBoxResult Show(string messageBoxText) => Show(messageBoxText, string.Empty);
-
         public static MessageBoxResult Show(string messageBoxText, string caption)
         {
             lock (Meldungen)
@@ -30,8 +28,6 @@ namespace System.Windows
             }
             return Antwort;
         }
-
-        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button) => Show(messageBoxText, caption);
 
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) => Show(messageBoxText, caption);
 

@@ -181,7 +181,7 @@ namespace QuadaRix.Tests
             // die Zeile des Grids: Spalte MaNr und die Tagesarbeitszeit MaWAZ/5
             DataRow row = myLesen(Class_Sql_Mitarbeiter.getSqlQry()).Rows[0];
             Assert.Equal(1, Convert.ToInt64(row[(int)ClassMitarbeiter.enumFeldNamen.MaNr]));
-            Assert.Equal(7.7, Convert.ToDouble(row[(int)ClassMitarbeiter.enumFeldNamen.ArbZeit]), 6);
+            Assert.Equal(7.7, Convert.ToDouble(row[Class_Sql_Mitarbeiter.KCOL_ARBZEIT_AM_TAG]), 6);
         }
 
         [Fact]
