@@ -252,7 +252,7 @@ namespace drarorel {
                 StreamReader reader = new StreamReader(responseStream);
                 string fileInfo = null;
                 try {
-                    fileInfo = reader.ReadToEnd();
+                    fileInfo = response.LastModified.ToString();
                 } catch (Exception ex) {
                     throw ex;
                 }
@@ -283,7 +283,7 @@ namespace drarorel {
                 FtpWebResponse response = (FtpWebResponse)request.GetResponse();
                 Stream responseStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(responseStream);
-                string fileInfo = null;
+                string fileInfo = response.ContentLength.ToString();
                 try {
                     while (reader.Peek() != -1) {
                         fileInfo = reader.ReadToEnd();
