@@ -311,12 +311,10 @@ namespace melnotia
                         this.errLog.Add(strError);
                     }
 
-                    // A pc element without the marker ends reading and returns true with an empty
-                    // or partial list, so callers cannot tell this from success by the return
-                    // value.
+                    // A pc element without the marker ends reading and returns false.
                     if (!bool_ini_datei)
                     {
-                        return bIsOK;
+                        return false;
                     }
 
                     // korrekte Datei wurde gefunden
@@ -364,7 +362,7 @@ namespace melnotia
 
                 }//foreach
 
-                return bIsOK;
+                return bIsOK && bool_ini_datei;
             }//try
             catch (Exception e1)
             {
@@ -435,6 +433,7 @@ namespace melnotia
                 if (conTest == null)
                 {
                     errLog.Add("Connection zur Access-Datenbank " + strDbPathAndname + " konnte nicht erstellt werden");
+                    return false;
                 }
 
                 ClassCreateConnections.doCloseConnection(ref conTest);
