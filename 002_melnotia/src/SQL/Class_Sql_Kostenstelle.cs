@@ -85,7 +85,7 @@ namespace melnotia.SQL
             bld.Append(" FROM ").Append(strTabKostenstellen);
             // This condition is the exact complement of the first branch for blank and null
             // values, so no row can appear in both branches.
-            bld.Append(" WHERE (Kostenstellen.Beschreibung = ' ' OR Kostenstellen.Beschreibung is null) AND (");
+            bld.Append(" WHERE (Kostenstellen.Beschreibung <= ' ' OR Kostenstellen.Beschreibung is null) AND (");
             bld.Append(getSqlWhereKst_K()).Append(" OR ");
             bld.Append(getSqlWhereKst_H()).Append(") ");
 
