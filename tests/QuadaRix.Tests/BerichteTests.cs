@@ -228,7 +228,8 @@ namespace QuadaRix.Tests
                 "myLib", new gh_lib.ClassMyLib(), "fcon", QuadaRix.db.ClassStaticDB.getConnection());
             // offen: 100 noch 13 Std. (Soll 20, Ist 7), 100#1 noch 8 Std.; 101 ist überschritten
             object[] arrArgs = new object[4];
-            Assert.Equal(60M, myAufruf(cKap, "myGetAuftragVolum", arrArgs));
+            // von 35 Sollstunden sind 21 noch offen: 40 % abgearbeitet
+            Assert.Equal(40M, myAufruf(cKap, "myGetAuftragVolum", arrArgs));
             Assert.Equal(new object[] { 35M, 17M, 21M, (short)1 }, arrArgs);
             // Kapazität: 40 x 1,5 + 20 x 1 = 80 bewertete Std. je Woche
             Assert.Equal(21M / 80M, myAufruf(cKap, "myGetKapazitaetVorhandeneStunden", 21M));

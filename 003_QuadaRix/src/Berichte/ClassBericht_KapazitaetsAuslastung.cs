@@ -222,12 +222,12 @@ namespace QuadaRix.Berichte
                 // calculation.
                 mStdKapazitaet = Math.Round(myOffeneAuftragsStunden(out mSummeSollStd, out mSummeIstStd, out iAnzahlUberschritten), 0);
                 mAuftragsStunden = Math.Round(mStdKapazitaet, 0);
-                if (mSummeSollStd > 0 && mAuftragsStunden > 0)
+                if (mSummeSollStd > 0)
                 {
-                    // Percentage of open hours against the summed target hours. For example, 300
-                    // open of 1200 target gives 25. Zero target or zero open hours give 0, which
-                    // avoids dividing by zero.
-                    dblRoute = Math.Round(mAuftragsStunden / mSummeSollStd * 100);
+                    // Percentage of hours already done against the summed target hours. For example,
+                    // 300 open of 1200 target gives 75. Zero target gives 0, which avoids dividing
+                    // by zero.
+                    dblRoute = Math.Round((mSummeSollStd - mAuftragsStunden) / mSummeSollStd * 100);
                 }
                 else
                 {
