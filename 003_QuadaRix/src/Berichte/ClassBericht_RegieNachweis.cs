@@ -385,6 +385,7 @@ namespace QuadaRix.Berichte
                                 }
                                 strTemp = sSummeSort.mStdNetto.ToString("N2"); break;
                             case 0:
+                                if (dr.IsNull(iLoopCol)) { strTemp = string.Empty; break; }
                                 DateTime dtTemp = System.Convert.ToDateTime(dr[iLoopCol]);
                                 strTemp = dtTemp.ToShortDateString();
                                 break;
