@@ -182,7 +182,7 @@ namespace QuadaRix.Berichte
             }
 
             datum = new TableCell(new Paragraph(new Run(strBld.ToString())));
-            datum.ColumnSpan = 2;
+            datum.ColumnSpan = iColumnSpan3 - 1;
             row1.Cells.Add(datum);
 
             strBld = new StringBuilder(" Sollstunden: ");
