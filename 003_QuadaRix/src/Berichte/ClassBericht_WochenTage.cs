@@ -474,9 +474,9 @@ namespace QuadaRix.Berichte {
                     myCell.BorderThickness = myBrush.sB.tMainThickness;
                     myRow1.Cells.Add(myCell);
                 }
-                // The sum column shows the sign the other way from the daily cells: regular minus
-                // booked. For 5 × 8.00 = 40.00 regular and 42.00 booked it shows -2,00 in bold.
-                decSumme = sZeile.mArbeitsZeit * 5 - sZeile.mStdSummeWoche;
+                // The sum column uses the same sign as the daily cells: booked minus regular.
+                // For 5 × 8.00 = 40.00 regular and 42.00 booked it shows 2,00.
+                decSumme = sZeile.mStdSummeWoche - sZeile.mArbeitsZeit * 5;
                 strText = (decSumme).ToString("N2");
                 myCell = new TableCell(new Paragraph(new Run(strText)));
                 if (decSumme < Convert.ToDecimal("0.00")) {
