@@ -526,11 +526,11 @@ namespace QuadaRix.Berichte
                         hdr.iCol = 150;
                         hdr.iRow = 25;
                         break;
-                    case 3:
+                    case 2:
                         hdr.iCol = 400;
                         hdr.iRow = 25;
                         break;
-                    case 4:
+                    case 3:
                         hdr.iCol = 500;
                         hdr.iRow = 25;
                         break;
