@@ -127,7 +127,7 @@ namespace QuadaRix.Berichte
                 mySetRadioButtonSollIstSortierung();
                 mySetRadioButton_BerichtsTyp();
             }
-            else if (param.Equals(ClassTexte.enumTitle.Arbeitsgänge.ToString()))
+            else if (param.Equals(ClassTexte.enumTitle.Arbeitsgänge.ToString()) || param.Equals(ClassTexte.enumTitle.Einzelnachweis.ToString()))
             {
                 panelBericht.Visibility = Visibility.Visible;
                 panelArbGang.Visibility = Visibility.Visible;
@@ -261,6 +261,14 @@ namespace QuadaRix.Berichte
                 }                
             }
 
+            if (rdSelKunde.IsChecked == true && !long.TryParse(cbAuswahlSollIst.Text.Split(' ')[0], out _))
+            {
+                ClassFm myFM = new ClassFm();
+                ClassStaticMsg.doMessage(myFM.myGetMsg(ClassFm.enumMsg.Eingabe_falsch), "Selektion");
+                cbAuswahlSollIst.Focus();
+                return false;
+            }
+
             // Idle-order sorting and both upper-order report types need the maintenance licence.
             // This is checked again here because the radio buttons themselves can still be checked
             // without it.
@@ -344,7 +352,7 @@ namespace QuadaRix.Berichte
             {
                 return myValidate_MonatsBericht();
             }
-            else if (param.satz.StrNameBericht.Equals(ClassTexte.enumTitle.Arbeitsgänge.ToString()))
+            else if (param.satz.StrNameBericht.Equals(ClassTexte.enumTitle.Arbeitsgänge.ToString()) || param.satz.StrNameBericht.Equals(ClassTexte.enumTitle.Einzelnachweis.ToString()))
             {
                 return myValidate_Arbeitsgang_Bericht();
             }
@@ -491,8 +499,7 @@ namespace QuadaRix.Berichte
                 }
                 else if (rdSelKunde.IsChecked == true)
                 {
-                    // long.Parse throws on non-numeric text. The catch below only shows a message,
-                    // leaving the remaining Soll/Ist parameters unchanged from the previous run.
+                    // myValidate_SollIst_Bericht has already checked that the text starts with a number.
                     long lKdNr          = long.Parse(sAuswahl[0]);
                     param.satz.LKdNr    = lKdNr;                    
                     param.satz.EKey     = e_key.enu_key_kd_nr;
@@ -594,7 +601,7 @@ namespace QuadaRix.Berichte
             try
             {
                 //*** DATUM
-                param.satz.DtDatumVon = tbCalender_MM_JJ.DisplayDate;
+                param.satz.DtDatumVon = new DateTime(tbCalender_MM_JJ.DisplayDate.Year, tbCalender_MM_JJ.DisplayDate.Month, 1);
                 // The end date is the last day of the chosen month. For February 2024 it is
                 // 29.02.2024, and for April it is the 30th.
                 param.satz.DtDatumBis = new DateTime( param.satz.DtDatumVon.Year, param.satz.DtDatumVon.Month, DateTime.DaysInMonth(param.satz.DtDatumVon.Year, param.satz.DtDatumVon.Month)  );                
