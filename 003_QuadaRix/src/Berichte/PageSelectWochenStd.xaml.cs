@@ -95,7 +95,7 @@ namespace QuadaRix.Berichte
 
 
         /// <summary>
-        /// The range comes from DisplayDate, the month shown, not from the selected day. Without a
+        /// The range comes from DisplayDate, which follows the selected day and month navigation. Without a
         /// selected date the previous range stays.
         /// </summary>
         private void mySetMasterData()
@@ -125,6 +125,8 @@ namespace QuadaRix.Berichte
 
         private void tbCalender_MM_JJ_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (tbCalender_MM_JJ.SelectedDate.HasValue)
+                tbCalender_MM_JJ.DisplayDate = tbCalender_MM_JJ.SelectedDate.Value;
             this.mySetMasterData();     /* wenn Datum im Calendar gewählt wird */
 
         }   /* SelectedDatesChanged            */
@@ -133,8 +135,8 @@ namespace QuadaRix.Berichte
         {
             this.cbWeekNr.Items.Clear();
 
-            // Week 53 is never offered, and validation also rejects anything outside 1 to 52.
-            for (int iWeek=52; iWeek >0; iWeek--)
+            // Weeks 1 to 53 are offered, and validation rejects anything outside 1 to 53.
+            for (int iWeek=53; iWeek >0; iWeek--)
             {
                 this.cbWeekNr.Items.Add(iWeek.ToString());
 
@@ -158,7 +160,7 @@ namespace QuadaRix.Berichte
                 return false;
             }
 
-            if (iWeekNr > 52 ||
+            if (iWeekNr > 53 ||
                 iWeekNr < 01)
             {
                 ClassFm fm = new ClassFm();
@@ -176,7 +178,7 @@ namespace QuadaRix.Berichte
 
             // When out of range, the box is reset to the calendar week and a default range
             // (MinValue dates, week 0) is returned.
-            if (iWochenNr > 52 ||
+            if (iWochenNr > 53 ||
                 iWochenNr < 01)
             {
                 this.cbWeekNr.Text = this.sMasterDatum.iWochenNr.ToString();
