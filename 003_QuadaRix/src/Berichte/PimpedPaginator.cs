@@ -17,7 +17,7 @@ namespace QuadaRix.Berichte
         /// <summary>
         /// Visuals are matched by type name, not by type.
         /// </summary>
-        private const string cTABLE_ROW = "TableRow";
+        private const string cTABLE_ROW = "RowVisual";
 
         /// <summary>
         /// Static, so the last call to mySetTitleFlag applies to every paginator.
@@ -277,9 +277,10 @@ namespace QuadaRix.Berichte
             {
                 sHdr = ClassStaticParam.getHeaderBericht();
 
-                if (sHdr.fHeader == null && bMsgCnt)
+                if (sHdr.fHeader == null)
                 {
-                    ClassStaticMsg.doMessage("Berichts-Überschrift nicht implementiert", "Paginator");
+                    if (bMsgCnt)
+                        ClassStaticMsg.doMessage("Berichts-Überschrift nicht implementiert", "Paginator");
                     this.bMsgCnt = false;
 
                     return drawingVisual;
