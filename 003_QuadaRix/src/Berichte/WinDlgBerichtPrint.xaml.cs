@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Documents;
 using System.IO;
@@ -8,6 +9,7 @@ namespace QuadaRix.Berichte {
   public partial class WinDlgBerichtPrint : Window {
     private FlowDocument myFlowDoc = null;
         private string strXpsFile;
+        private XpsDocument xpsDoc = null;
 
         private string strNameBericht = string.Empty;
         /// <summary>
@@ -44,10 +46,17 @@ namespace QuadaRix.Berichte {
             // The viewer gets a document only when the XPS file was written successfully;
             // otherwise it stays empty.
             if(ClassSaveToXps.SaveAsXps(myFlowDoc, strXpsFile, ClassStaticParam.getNameBericht(), strMandant)) {
-                XpsDocument xpsDoc = new XpsDocument(strXpsFile, FileAccess.Read);
+                xpsDoc = new XpsDocument(strXpsFile, FileAccess.Read);
                 myDocViewer.Document = xpsDoc.GetFixedDocumentSequence();
-                                xpsDoc.Close();
             }
+        }
+
+        protected override void OnClosed(EventArgs e) {
+            if(xpsDoc != null) {
+                xpsDoc.Close();
+                xpsDoc = null;
+            }
+            base.OnClosed(e);
         }
   }
 }
