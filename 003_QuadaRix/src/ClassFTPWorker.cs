@@ -126,6 +126,9 @@ namespace QuadaRix
 						// Auswahldialog
 						ClassStaticMsg.doMessage(lgFM.myGetMsg(ClassFm.enumMsg.Datei_auswaehlen), "Datenübertragung Server -> PC");
 						strDateipfad = lgDS.doRestoreDatabaseDlg();
+
+						// Check und evtl. Update von der Version 1 auf Version 2
+						new ClassAlterDatabase().doChkAndUpdateDbVersion_1_und_2();
 						break;
 				}
 				
