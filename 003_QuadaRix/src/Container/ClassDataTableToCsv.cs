@@ -36,11 +36,11 @@ namespace QuadaRix.Container
                         if (!Convert.IsDBNull(dr[i]))
                         {
                             string value = dr[i].ToString();
-                            // Only values that contain the separator are wrapped in quotes. Quotes
-                            // already inside a value are not escaped.
-                            if (value.Contains(cTrennzeichen))
+                            // Values that contain the separator, a quote or a line break are wrapped
+                            // in quotes, and quotes inside the value are doubled.
+                            if (value.Contains(cTrennzeichen) || value.Contains("\"") || value.Contains("\r") || value.Contains("\n"))
                             {
-                                value = string.Format("\"{0}\"", value);
+                                value = string.Format("\"{0}\"", value.Replace("\"", "\"\""));
                                 sw.Write(value);
                             }
                             else
