@@ -213,6 +213,14 @@ namespace QuadaRix.Container
                 strDbName = System.IO.Path.Combine(sDbDateien.strPath, sDbDateien.strTestDatenbank);
 
                 bIsTestDatenbankNameValid = System.IO.Path.IsPathRooted(strDbName);
+                if (bIsTestDatenbankNameValid)
+                {
+                    bIsTestDatenbankExisting = File.Exists(strDbName);
+                }
+                else
+                {
+                    bIsTestDatenbankExisting = false;
+                }
             }
             catch (Exception exp)
             {
