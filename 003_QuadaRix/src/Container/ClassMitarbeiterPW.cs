@@ -61,7 +61,7 @@ namespace QuadaRix.Container
                 {
                     oleTransaction.Commit();
                 }
-                else
+                else if (oleTransaction != null)
                 {
                     oleTransaction.Rollback();
                 }
