@@ -154,7 +154,7 @@ namespace QuadaRix.Container {
                     }
                 //Checken, ob die UnterAufträgen NichtAbgerechnet in AftAllg gibt
                 strSql = Class_Sql_AuftragAllg.getQryCount_AftInOberAft_NichtAbgerechnet("TUnterAft", strOberAftNr);
-                lCount += myLib.doGetCount(fcon, null, strSql);
+                lCount = myLib.doGetCount(fcon, null, strSql);
                 if (lCount > 0)
                     {
                     return false;
