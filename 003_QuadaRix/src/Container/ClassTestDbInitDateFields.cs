@@ -68,7 +68,8 @@ namespace QuadaRix.Container
             }
             catch (Exception ex)
             {
-                oleTransaction.Rollback();
+                if (oleTransaction != null)
+                    oleTransaction.Rollback();
                 ClassLogger.Log(this.ToString(), MethodBase.GetCurrentMethod().Name, ex.Message);
                 return false;
             }
