@@ -92,8 +92,8 @@ namespace QuadaRix.Crypto
                 char [] cSep = { '.' };
                 // The split is on the full path, so dots in folder names are kept while
                 // rebuilding; every part equal to "crypto" is dropped. For example
-                // C:\x\a.mdb.crypto gives C:\x\a.mdb, and Path.Combine with the temp folder then
-                // returns that rooted path, so the output lands next to the source.
+                // C:\x\a.mdb.crypto gives C:\x\a.mdb, and only its file name a.mdb is then
+                // combined with the temp folder.
                 string[] strFilePart = sourceFileName.Split(cSep);
                 for (int i = 0; i < strFilePart.Length; i++)
                 {
@@ -111,7 +111,7 @@ namespace QuadaRix.Crypto
                     return;
                 }
 
-                destFileName = Path.Combine(System.IO.Path.GetTempPath(),  myDest.ToString());
+                destFileName = Path.Combine(System.IO.Path.GetTempPath(),  Path.GetFileName(myDest.ToString()));
                 using (FileStream sourceFileReader = new FileStream(sourceFileName, FileMode.Open, FileAccess.Read))
                 using (FileStream destFileWriter = new FileStream(destFileName, FileMode.Create, FileAccess.Write))
                 {
