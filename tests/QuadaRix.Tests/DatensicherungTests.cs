@@ -107,6 +107,16 @@ namespace QuadaRix.Tests
             // eine neue Instanz wie bei der Rücksicherung
             new Crypto.ClassCrypto().doEntschluesseln(strCrypto, out string strKlar);
             byte[] bKlar = File.ReadAllBytes(strKlar);
+
+            // wie doRestoreDatabaseDlg mit der verschlüsselten Sicherung aus dem Sicherungsordner:
+            // die gewählte Datei bleibt, entpackt wird im Temp-Ordner
+            Directory.CreateDirectory(strOrdner);
+            string strGewaehlt = Path.Combine(strOrdner, Path.GetFileName(strCrypto));
+            File.Copy(strCrypto, strGewaehlt);
+            string strMdb = new ClassConvertFileType(strGewaehlt).doConvertToMdb();
+            Assert.Equal(new[] { strGewaehlt }, Directory.GetFiles(strOrdner));
+            Assert.Equal(kGruppen, myGruppen(strMdb));
+            File.Delete(strMdb);
             File.Delete(strCrypto);
             File.Delete(strKlar);
             Assert.Equal(File.ReadAllBytes(strZip), bKlar);

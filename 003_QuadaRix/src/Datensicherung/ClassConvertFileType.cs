@@ -73,7 +73,7 @@ namespace QuadaRix.Datensicherung
                 // the original.
                 if (string.IsNullOrEmpty(strClearFile)) return false;
 
-                if (File.Exists(strScourceFile)) this.listFilesToDelete.Add(this.strScourceFile);
+                if (File.Exists(strScourceFile) && !strScourceFile.Equals(strOriginalFile)) this.listFilesToDelete.Add(this.strScourceFile);
 
                 this.enumExtension = eExtension.Zip;
                 this.strScourceFile = strClearFile;
@@ -103,8 +103,10 @@ namespace QuadaRix.Datensicherung
                 //Dateinamen ermitteln
                 string strUncompressedFile = Path.Combine(strPath, Path.GetFileNameWithoutExtension(this.strScourceFile));
 
+                if (!File.Exists(strUncompressedFile)) return false;
+
                 // The consumed archive is queued for deletion only after unzipping has not thrown.
-                if (File.Exists(strScourceFile)) this.listFilesToDelete.Add(this.strScourceFile);
+                if (File.Exists(strScourceFile) && !strScourceFile.Equals(strOriginalFile)) this.listFilesToDelete.Add(this.strScourceFile);
 
                 this.enumExtension = eExtension.Mdb;
                 // The extracted name is assumed to be the archive name without .zip, e.g.
