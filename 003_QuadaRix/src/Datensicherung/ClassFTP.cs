@@ -264,8 +264,8 @@ namespace QuadaRix.Datensicherung
         {
             try
             {
-                // The timestamp comes back in the response status and not in the stream, so data
-                // may be empty. Any failure also gives an empty string.
+                // The timestamp comes back in the response status and not in the stream, so it is
+                // taken from the response. Any failure also gives an empty string.
                 FtpWebRequest ftpRequest = (FtpWebRequest)WebRequest.Create(hostSicherung + "/" + fileName);
                 ftpRequest.Credentials = new NetworkCredential(user, pass);
                 ftpRequest.UseBinary = true;
@@ -280,7 +280,7 @@ namespace QuadaRix.Datensicherung
                 string data = null;
                 try
                 {
-                    data = sr.ReadToEnd();
+                    data = response.LastModified.ToString();
                 }
                 catch (Exception ex)
                 {
@@ -324,11 +324,8 @@ namespace QuadaRix.Datensicherung
                 string data = null;
                 try
                 {
-                    // After the loop data stays null when the stream is empty.
-                    while (sr.Peek() != -1)
-                    {
-                        data = sr.ReadToEnd();
-                    }
+                    // The size comes back in the response status and not in the stream.
+                    data = response.ContentLength.ToString();
                 }
                 catch (Exception ex)
                 {
