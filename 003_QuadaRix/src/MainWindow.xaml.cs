@@ -1502,16 +1502,23 @@ namespace QuadaRix
         {
             try
             {
-                this.Hide();   //hide
+                try
+                {
+                    this.Hide();   //hide
+                }
+                catch (Exception)
+                {
+                }
 
                 ClassFTPWorker classFTPWorker = new ClassFTPWorker(ClassStaticStatusTestDb.BTestDatenbank_aktiv);
                 classFTPWorker.OnWorkerComplete += new ClassFTPWorker.OnWorkerMethodCompleteDelegate(OnWorkerMethodComplete);
 
+                pbw = new ProgressBarWindow("Datenübertragung PC -> Server");
+                pbw.Owner = this;
+
                 Thread worker = new Thread(new ThreadStart(classFTPWorker.WorkerMethod));
                 worker.Start();
 
-                pbw = new ProgressBarWindow("Datenübertragung PC -> Server");
-                pbw.Owner = this;
                 pbw.ShowDialog();
             }
             catch (Exception ex)
@@ -1520,7 +1527,13 @@ namespace QuadaRix
             }
             finally
             {
-                this.Show();    //show
+                try
+                {
+                    this.Show();    //show
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
