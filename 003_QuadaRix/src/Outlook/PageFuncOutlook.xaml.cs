@@ -338,8 +338,9 @@ namespace QuadaRix.Outlook
 			// rücksetzen
 			chkAusblendenKdNr.IsChecked = false;
 			tbFilter.Clear();
-			// dvKontakte is null if loading failed, and this line would then throw.
-			dvKontakte.RowFilter = "";
+			// dvKontakte is null if loading failed; then there is no filter to reset.
+			if (dvKontakte != null)
+				dvKontakte.RowFilter = "";
 			chkAusblendenKdNr.IsChecked = false;
 		}
 
