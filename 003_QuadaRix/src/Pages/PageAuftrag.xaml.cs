@@ -1138,10 +1138,7 @@ namespace QuadaRix.Pages
 				DataGrid grid = sender as DataGrid;
 				if( grid != null && grid.SelectedItems != null && grid.SelectedItems.Count == 1 )
 				{
-					// Resolves the row container of the selected item; a virtualized row without a
-					// container would give null here.
-					DataGridRow dgRow = grid.ItemContainerGenerator.ContainerFromItem( grid.SelectedItem ) as DataGridRow;
-					DataRowView rowView = (DataRowView)dgRow.Item;
+					DataRowView rowView = (DataRowView)grid.SelectedItem;
 
 					// The first column of the row is taken as the order number.
 					satz.keyAft.strAftNr = rowView.Row.ItemArray[0].ToString();
