@@ -303,8 +303,7 @@ namespace QuadaRix.Pages {
 					return;
 				}
 				if (dg.SelectedItems != null && dg.SelectedItems.Count == 1) {
-					DataGridRow containerFromItem = (DataGridRow)dg.ItemContainerGenerator.ContainerFromItem(dg.SelectedItem);
-					DataRowView item = (DataRowView)containerFromItem.Item;
+					DataRowView item = (DataRowView)dg.SelectedItem;
 					// Column 0 of the row is taken as the order number, so the query must keep
 					// AftNr first.
 					satz.keyAft.strAftNr = item.Row.ItemArray[0].ToString();
