@@ -50,9 +50,12 @@ namespace QuadaRix.Pages
             if (String.IsNullOrEmpty(strLand))
                 strLand = "radioNiedersachsen";
             RadioButton btn = (RadioButton)this.FindName(strLand);
-            if (btn != null) 
+            if (btn == null)
+                btn = (RadioButton)this.FindName("radioNiedersachsen");
+            if (btn != null) {
                 btn.IsChecked = true;
-            myLoadOrte(btn.Content.ToString());
+                myLoadOrte(btn.Content.ToString());
+            }
             tbFilterOrt.Focus();
         }
 
