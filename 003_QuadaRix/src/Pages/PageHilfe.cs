@@ -19,18 +19,16 @@ namespace QuadaRix.Pages {
 
         private void myLoadHilfe() {
             try {
-                Int16 i = 0;
                 WebBrowser1.Navigate("https://help.example/Kategorie:Zeitwirtschaft");
-                // Polls IsLoaded up to 8 times at 500 ms, about 4 seconds, on the calling thread
-                // before the else branch runs.
-                while (! WebBrowser1.IsLoaded) {
-                    if (i < 8) {
-                        System.Threading.Thread.Sleep(500);
-                        i ++;
-                    } else {
+                // If the browser control is not loaded yet, loads again once it reports Loaded,
+                // without blocking the calling thread.
+                if (! WebBrowser1.IsLoaded) {
+                    RoutedEventHandler onLoaded = null;
+                    onLoaded = (s, args) => {
+                        WebBrowser1.Loaded -= onLoaded;
                         myLoadHilfe();
-                        break;
-                    }
+                    };
+                    WebBrowser1.Loaded += onLoaded;
                 }
             } catch (Exception ex) {
                 string strMsg = "Fehler beim Laden der HilfeSeite ";
