@@ -210,9 +210,9 @@ namespace QuadaRix.Pages
                 if (this.lblEmail1.Content == null && this.lblEmail2.Content == null && this.lblEmail3.Content == null)
                     return;
               
-                key.email1Address = this.lblEmail1.Content.ToString();
-                key.email2Address = this.lblEmail2.Content.ToString();
-                key.email3Address = this.lblEmail3.Content.ToString();
+                key.email1Address = Convert.ToString(this.lblEmail1.Content);
+                key.email2Address = Convert.ToString(this.lblEmail2.Content);
+                key.email3Address = Convert.ToString(this.lblEmail3.Content);
                 
                 if (String.IsNullOrEmpty(key.email1Address) && String.IsNullOrEmpty(key.email2Address) && String.IsNullOrEmpty(key.email3Address))
                     return;
