@@ -323,9 +323,13 @@ namespace QuadaRix.Pages
             {
                 return;
             }
-            // The selected row container is cast without a null check. A row that is not
-            // generated, for example one scrolled out of view, would make this throw.
-            DataRowView drv = (DataRowView)(datagrid.ItemContainerGenerator.ContainerFromItem(datagrid.SelectedItem) as DataGridRow).Item;
+            // The selected item is read directly, so a row that is not generated, for example
+            // one scrolled out of view, still yields its data.
+            DataRowView drv = datagrid.SelectedItem as DataRowView;
+            if (drv == null)
+            {
+                return;
+            }
 
             try
             {
@@ -445,10 +449,14 @@ namespace QuadaRix.Pages
         private void myRowFilterKdname()
         {
             // Typing in the filter loads the table when it was not loaded. If that load fails,
-            // dvKunde stays null and the next line that uses it throws.
+            // dvKunde stays null and the filter is not applied.
             if (dvKunde == null)
             {
                 myFillDataGrid();
+            }
+            if (dvKunde == null)
+            {
+                return;
             }
 
             if (string.IsNullOrWhiteSpace(tbFilterKdname.Text))
