@@ -633,10 +633,7 @@ namespace QuadaRix.Pages {
                 DataGrid comboBox = (sender as DataGrid);
                 if (comboBox != null && comboBox.SelectedItems != null && comboBox.SelectedItems.Count == 1) {
 
-                    // The row container may not exist yet for an item that has not been rendered,
-                    // so dg can be null here.
-                    var dg = comboBox.ItemContainerGenerator.ContainerFromItem(comboBox.SelectedItem) as DataGridRow;
-                    DataRowView dr = (DataRowView)dg.Item;
+                    DataRowView dr = (DataRowView)comboBox.SelectedItem;
 
                     try {
                         // The key is read through the enum index of the MaNr column. If conversion
