@@ -148,7 +148,6 @@ namespace QuadaRix.Pages
             catch (Exception ex)
             {
                 ClassLogger.Log(ToString(), MethodBase.GetCurrentMethod().Name, ex.Message);
-                throw;
             }
         }
         //**********************************************
