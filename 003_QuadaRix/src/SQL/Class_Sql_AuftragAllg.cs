@@ -273,7 +273,7 @@ namespace QuadaRix.SQL
         {
             string strAftTabName = Class_Sql_set_Table.myGetAuftTableName(key.strAftNr);
             StringBuilder sb = new StringBuilder("select ");
-            sb.Append(kFLD_AftAbg);
+            sb.Append(kAftAbg);
             sb.Append(" from ").Append(strAftTabName);
             return sb.ToString();
         }
@@ -367,7 +367,7 @@ namespace QuadaRix.SQL
             string strAftTabName = Class_Sql_set_Table.myGetAuftTableName(strAftNr);
             StringBuilder sb = new StringBuilder("DELETE FROM ");
             sb.Append(strAftTabName).Append(" WHERE ");
-            sb.Append(Class_Sql_AuftragAllg.kFLD_AftNr).Append(" = '").Append(sqlEsc(strAftNr)).Append("'");
+            sb.Append(Class_Sql_AuftragAllg.kAftNr).Append(" = '").Append(sqlEsc(strAftNr)).Append("'");
             return sb.ToString();
         }
         //
