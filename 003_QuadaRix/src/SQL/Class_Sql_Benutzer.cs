@@ -112,7 +112,7 @@ namespace QuadaRix.SQL
         public static string getSqlWhere(long lWhere)
         {
             var b = new System.Text.StringBuilder(" where ");
-            b.Append(kFLD_NAME + " = " + lWhere);
+            b.Append(kFLD_NR + " = " + lWhere);
             return b.ToString();
         }
 
