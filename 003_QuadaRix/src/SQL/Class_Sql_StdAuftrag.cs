@@ -304,10 +304,10 @@ namespace QuadaRix.SQL
         /// <returns>Ergebnis</returns>
         public static string getSqlWhere(string strWhere)
         {
-            // The ID is compared as a quoted text literal here, unlike the numeric overload below.
+            // The ID string is parsed and compared as a number, like the numeric overload below.
             StringBuilder sbWhere = new StringBuilder(" where ");
             sbWhere.Append(kFLD_ID).Append(" = ");
-            sbWhere.Append("'").Append(doEscapeSql(strWhere)).Append("'");
+            sbWhere.Append(long.Parse(strWhere));
             return sbWhere.ToString();
         } // Ende get getSqlQry
 
