@@ -107,8 +107,8 @@ namespace QuadaRix.SQL {
             qry.Append(satz.sWeb.lDZtabgerufen + ", ");
             qry.Append("'" + sqlStr(satz.sWeb.strDZtNameErfasser) + "', ");
             qry.Append(satz.sWeb.lDZtneu + ", ");
-            // The date is written as a short-date text in the current culture.
-            qry.Append("'" + satz.keyAuft.dtHZtDt.ToShortDateString() + "', ");
+            // The date is written in the database date format.
+            qry.Append(new ClassMyLib().doGetDbDate(satz.keyAuft.dtHZtDt) + ", ");
             qry.Append("'" + sqlStr(satz.sWeb.strWindowsBenutzer) + "', ");
             qry.Append("'" + sqlStr(satz.sWeb.strStatus) + "', ");
             qry.Append("Now() ) ");            
