@@ -112,6 +112,8 @@ namespace QuadaRix.SQL
                         RC = myLib.doDbUpdate(fCon, tran, Class_Sql_StdZettel.getSqlQry(), strSql, ClassMyLib.mySQLfunction.delete, ref ex);
                         if (RC == ClassMyLib.myRC.delDs)
                             RC = ClassMyLib.myRC.newMaster;
+                        else
+                            break;
                     }
                     if (RC == ClassMyLib.myRC.newMaster)
                         tran.Commit();
@@ -251,7 +253,13 @@ namespace QuadaRix.SQL
                                 stdAuft.mDZtStdB = satzStdZtl.sDZtStd.mDZtStdB;
                                 strSqlQry = Class_Sql_StdAuftrag.getSqlQry();
                                 strSqlUpd = Class_Sql_StdAuftrag.getSqlInsert(ref stdAuft);
-                                myLib.doDbUpdate(fCon, tran, strSqlQry, strSqlUpd, ClassMyLib.mySQLfunction.insert, ref ex);
+                                if (myLib.doDbUpdate(fCon, tran, strSqlQry, strSqlUpd, ClassMyLib.mySQLfunction.insert, ref ex) != ClassMyLib.myRC.newDs)
+                                {
+                                    bOK = false;
+                                    ClassLogger.Log(ToString(), MethodBase.GetCurrentMethod().Name, "TStdZtlD", ex.Message);
+                                    ClassStaticMsg.doMessage(ex.Message, "Unerwarteter Fehler");
+                                    break;
+                                }
                             }
                         }
 
