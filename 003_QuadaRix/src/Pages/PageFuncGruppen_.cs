@@ -271,9 +271,7 @@ namespace QuadaRix.Pages
 			DataGrid dataGrid = sender as DataGrid;
 			if (dataGrid != null && dataGrid.SelectedItems != null && dataGrid.SelectedItems.Count == 1)
 			{
-				// The row view is taken from the generated row container, not directly from
-				// SelectedItem.
-				DataRowView obj = (DataRowView)(dataGrid.ItemContainerGenerator.ContainerFromItem(dataGrid.SelectedItem) as DataGridRow).Item;
+				DataRowView obj = (DataRowView)dataGrid.SelectedItem;
 				try
 				{
 					// Column 0 is the group number. If it cannot be converted, 0 is used as the

@@ -82,7 +82,7 @@ namespace QuadaRix.Pages {
                 // Reacts only when exactly one row is selected. A click without a selection does
                 // nothing.
                 if (sender is System.Windows.Controls.DataGrid grid && grid.SelectedItems != null && grid.SelectedItems.Count == 1) {
-                    DataRowView rowView = ((sender as System.Windows.Controls.DataGrid).ItemContainerGenerator.ContainerFromItem((sender as System.Windows.Controls.DataGrid).SelectedItem) as DataGridRow).Item as DataRowView;
+                    DataRowView rowView = grid.SelectedItem as DataRowView;
                     try {
                         // A value that cannot be converted falls back to 0. The lookup then fails
                         // and shows the not-found message.

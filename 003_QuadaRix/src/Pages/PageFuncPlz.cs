@@ -95,7 +95,7 @@ namespace QuadaRix.Pages
         private void dtGridPlz_MouseDown(object sender, MouseButtonEventArgs e) {
             if (sender != null) {
                 if (sender is System.Windows.Controls.DataGrid grid && grid.SelectedItems != null && grid.SelectedItems.Count == 1) {
-                    DataRowView rowView = ((sender as System.Windows.Controls.DataGrid).ItemContainerGenerator.ContainerFromItem((sender as System.Windows.Controls.DataGrid).SelectedItem) as DataGridRow).Item as DataRowView;
+                    DataRowView rowView = grid.SelectedItem as DataRowView;
                     try {
                         // Column 0 is taken as the postal code and column 1 as the town, so the
                         // query's column order matters.

@@ -164,8 +164,7 @@ namespace QuadaRix.Pages
 				{
 
 					// eine Zeile ist selektiert
-					var dataRowView = _grid.ItemContainerGenerator.ContainerFromItem(_grid.SelectedItem) as DataGridRow;
-					System.Data.DataRowView _rowView = (System.Data.DataRowView)dataRowView.Item;
+					System.Data.DataRowView _rowView = (System.Data.DataRowView)_grid.SelectedItem;
 
 					#region Get Key
 					try

@@ -568,11 +568,8 @@ namespace QuadaRix.Pages
                 DataGrid d = sender as DataGrid;
                 if (d != null && d.SelectedItems != null && d.SelectedItems.Count == 1)
                 {
-                    // geklickte DataGridZeile holen und Zeilennummer in lRow speichern 
-                    DataGridRow dr = d.ItemContainerGenerator.ContainerFromItem(d.SelectedItem) as DataGridRow;
-
                     // Datenbankkunde mit Kunden-Nr. holen? ID in der Zeile
-                    DataRowView dataRow = (DataRowView)dr.Item;
+                    DataRowView dataRow = (DataRowView)d.SelectedItem;
                     try
                     {
                         kd.keyKnd.lKndNr = System.Convert.ToInt64(dataRow.Row.ItemArray[0]);

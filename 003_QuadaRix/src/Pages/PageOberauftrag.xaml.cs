@@ -1016,9 +1016,7 @@ namespace QuadaRix.Pages
                 return;
             }
 
-            // The row view is read through its row container. This is null if the selected row is
-            // virtualized off screen, and then the cast throws before the try block.
-            DataRowView rowview = (DataRowView)(dg.ItemContainerGenerator.ContainerFromItem(dg.SelectedItem) as DataGridRow).Item;
+            DataRowView rowview = (DataRowView)dg.SelectedItem;
             try
             {
                 Class_Sql_OberAuftrag.s_satz satz;
