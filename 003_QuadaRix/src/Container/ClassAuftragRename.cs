@@ -99,7 +99,7 @@ namespace QuadaRix.Container
                 {
                     tran.Commit();
                 }
-                else
+                else if (tran != null)
                 {
                     tran.Rollback();
                 }

@@ -110,7 +110,7 @@ namespace QuadaRix.Container
                 {
                     oleTransaction.Commit();
                 }
-                else
+                else if (oleTransaction != null)
                 {
                     oleTransaction.Rollback();
                 }
