@@ -851,35 +851,35 @@ namespace QuadaRix.SQL
       /// Builds one statement per date column, shifting all four date columns of every row by the
       /// same amount. The list is always recreated, never appended to.
       /// </summary>
-      static public void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddTage)
+      static public void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddMonate)
       {
          listSQLs = new List<string>();
 
          string strSQL;
-         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaGebDt, iAddTage);
+         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaGebDt, iAddMonate);
          listSQLs.Add(strSQL);
 
-         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaEinDt, iAddTage);
+         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaEinDt, iAddMonate);
          listSQLs.Add(strSQL);
 
-         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaAusDt, iAddTage);
+         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaAusDt, iAddMonate);
          listSQLs.Add(strSQL);
 
-         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaAendDt, iAddTage);
+         strSQL = Class_Sql_Mitarbeiter.getSql_Init_TestDB_Init_AftDt(kMaAendDt, iAddMonate);
          listSQLs.Add(strSQL);
       }
 
       /// <summary>
-      /// The 'm' interval in DateAdd adds months, so iTage counts months in this statement. The
-      /// update has no WHERE, so every row is shifted.
+      /// The 'm' interval in DateAdd adds months. The update has no WHERE, so every row is
+      /// shifted.
       /// </summary>
-      static private string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iTage)
+      static private string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iMonate)
       {
          StringBuilder sbSql = new StringBuilder("UPDATE ");
          sbSql.Append(kTAB_MITARBEITER);
          sbSql.Append(" SET ");
          sbSql.Append(strFeldName).Append(" = DateAdd('m',+");
-         sbSql.Append(iTage).Append(",");
+         sbSql.Append(iMonate).Append(",");
          sbSql.Append(strFeldName).Append(")");
          return sbSql.ToString();
       }

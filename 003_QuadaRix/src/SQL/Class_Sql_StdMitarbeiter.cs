@@ -356,29 +356,29 @@ namespace QuadaRix.SQL
         /// gleicher Wert wird aber  erst zugewiesen bei normale Rückgabe
         /// </summary>
         /// <returns>Ergebnis</returns>
-        public static void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddTage)
+        public static void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddMonate)
         {
             // The out list is created here; one UPDATE per date column, sheet date first, then
             // creation date.
             listSQLs = new List<string>();
             string strSQLs = getSql_Init_TestDB_Init_AftDt(
-                                   Class_Sql_StdMitarbeiter.kHZtDt, iAddTage);
+                                   Class_Sql_StdMitarbeiter.kHZtDt, iAddMonate);
             listSQLs.Add(strSQLs);
             strSQLs = getSql_Init_TestDB_Init_AftDt(
-                           Class_Sql_StdMitarbeiter.kDatumDerAnlage, iAddTage);
+                           Class_Sql_StdMitarbeiter.kDatumDerAnlage, iAddMonate);
             listSQLs.Add(strSQLs);
         } // Ende get getSqlQry
 
         /// <summary>
         /// getSql_Init_TestDB_Init_AftDt
         /// </summary>
-        private static string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iTage)
+        private static string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iMonate)
         {
             System.Text.StringBuilder sbQry = new System.Text.StringBuilder("UPDATE ");
             sbQry.Append(kTAB_STD_MITARBEITER).Append(" SET ");
-            // The interval 'm' shifts by months in Access DateAdd, so iTage counts months despite
-            // its name; a negative value gives "+-3", which still shifts backwards.
-            sbQry.Append(strFeldName).Append(" = DateAdd('m',+").Append(iTage).Append(",");
+            // The interval 'm' shifts by months in Access DateAdd; a negative value gives "+-3",
+            // which still shifts backwards.
+            sbQry.Append(strFeldName).Append(" = DateAdd('m',+").Append(iMonate).Append(",");
             sbQry.Append(strFeldName).Append(")");
 
             return sbQry.ToString();

@@ -532,25 +532,25 @@ namespace QuadaRix.SQL
         /// gleicher Wert wird aber  erst zugewiesen bei normale Rückgabe
         /// </summary>
         /// <returns>Ergebnis</returns>
-        public static void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddTage)
+        public static void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddMonate)
         {
             listSQLs = new List<string>();
-            // Shifts the sheet date and the change date, each by iAddTage months.
-            string strSQLs = getSql_Init_TestDB_Init_AftDt(Class_Sql_StdZettel.kHZtDt, iAddTage);
+            // Shifts the sheet date and the change date, each by iAddMonate months.
+            string strSQLs = getSql_Init_TestDB_Init_AftDt(Class_Sql_StdZettel.kHZtDt, iAddMonate);
             listSQLs.Add(strSQLs);
-            strSQLs = getSql_Init_TestDB_Init_AftDt(Class_Sql_StdZettel.kAenderungAm, iAddTage);
+            strSQLs = getSql_Init_TestDB_Init_AftDt(Class_Sql_StdZettel.kAenderungAm, iAddMonate);
             listSQLs.Add(strSQLs);
         } // Ende get getSqlQry
 
         /// <summary>
         /// getSql_Init_TestDB_Init_AftDt
         /// </summary>
-        private static string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iTage)
+        private static string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iMonate)
         {
             System.Text.StringBuilder sbQry = new System.Text.StringBuilder("UPDATE ");
             sbQry.Append(kTAB_STD_ZETTEL).Append(" SET ");
-            // 'm' in DateAdd means months, so the parameter counts months.
-            sbQry.Append(strFeldName).Append(" = DateAdd('m',+").Append(iTage).Append(",");
+            // 'm' in DateAdd means months.
+            sbQry.Append(strFeldName).Append(" = DateAdd('m',+").Append(iMonate).Append(",");
             sbQry.Append(strFeldName).Append(")");
 
             return sbQry.ToString();

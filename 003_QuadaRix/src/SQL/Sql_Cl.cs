@@ -406,26 +406,26 @@ namespace QuadaRix.SQL
         /// Returns four UPDATE statements, one per date column, which together move all job dates
         /// of a test database by the same amount. AenderungAm is restamped by each one.
         /// </summary>
-        public static void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddTage)
+        public static void getSql_Init_TestDB_Init_Datum(out List<string> listSQLs, int iAddMonate)
         {
             listSQLs = new List<string>();
-            string strSql = getSql_Init_TestDB_Init_AftDt(kAftDt, iAddTage);
+            string strSql = getSql_Init_TestDB_Init_AftDt(kAftDt, iAddMonate);
             listSQLs.Add(strSql);
-            strSql = getSql_Init_TestDB_Init_AftDt(kAftAbg, iAddTage);
+            strSql = getSql_Init_TestDB_Init_AftDt(kAftAbg, iAddMonate);
             listSQLs.Add(strSql);
-            strSql = getSql_Init_TestDB_Init_AftDt(kAftAbgBericht, iAddTage);
+            strSql = getSql_Init_TestDB_Init_AftDt(kAftAbgBericht, iAddMonate);
             listSQLs.Add(strSql);
-            strSql = getSql_Init_TestDB_Init_AftDt(kJuengsteStdZtlDatum, iAddTage);
+            strSql = getSql_Init_TestDB_Init_AftDt(kJuengsteStdZtlDatum, iAddMonate);
             listSQLs.Add(strSql);
         }
-        private static string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iTage)
+        private static string getSql_Init_TestDB_Init_AftDt(string strFeldName, int iMonate)
         {
             StringBuilder sbSqlUpdate = new StringBuilder("UPDATE ");
             sbSqlUpdate.Append(kTAB_AUFTRAG).Append(" SET ");
             // DateAdd is called with the interval 'm' and the amount written as "+n". A negative
-            // iTage gives "+-3", which still evaluates to a negative amount and moves dates
+            // iMonate gives "+-3", which still evaluates to a negative amount and moves dates
             // backwards. Rows where the column is Null stay Null.
-            sbSqlUpdate.Append(strFeldName).Append(" = DateAdd('m',+").Append(iTage).Append(",");
+            sbSqlUpdate.Append(strFeldName).Append(" = DateAdd('m',+").Append(iMonate).Append(",");
             sbSqlUpdate.Append(strFeldName).Append("), ").Append(kAenderungAm).Append(" = Now()");
 
             return sbSqlUpdate.ToString();
