@@ -61,8 +61,8 @@ namespace QuadaRix.Container
 
 
                 ClassDtoWebImportExport dtoWebImportExport = new ClassDtoWebImportExport();
-                string strTageKarenz = myBerechtigung.setKarenzZeitErledigteAuft();
-                MySetSelectionForMySql(ref dtoWebImportExport, strTageKarenz);
+                string strMonateKarenz = myBerechtigung.setKarenzZeitErledigteAuft();
+                MySetSelectionForMySql(ref dtoWebImportExport, strMonateKarenz);
                 dtoWebImportExport.LKndNr = lKndNr;
                 dtoData.DtoWebImportExport = dtoWebImportExport;
 
@@ -161,17 +161,17 @@ namespace QuadaRix.Container
         }
 
 
-        void MySetSelectionForMySql(ref ClassDtoWebImportExport dtoWebImportExport, string strTageKarenz)
+        void MySetSelectionForMySql(ref ClassDtoWebImportExport dtoWebImportExport, string strMonateKarenz)
         {
-            short iTageKarenz;
+            short iMonateKarenz;
 
 
-            if (!short.TryParse(strTageKarenz, out iTageKarenz))
+            if (!short.TryParse(strMonateKarenz, out iMonateKarenz))
             {
-                iTageKarenz = 1;
+                iMonateKarenz = 1;
             }
 
-            DateTime datVon = DateTime.Now.AddMonths(0 - iTageKarenz);
+            DateTime datVon = DateTime.Now.AddMonths(0 - iMonateKarenz);
 
 
             dtoWebImportExport.StrWhere_TAft = Class_Sql_AuftragAllg.getSqlAuftragNichtAbgerechnetMySql(datVon);
