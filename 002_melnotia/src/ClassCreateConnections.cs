@@ -28,8 +28,8 @@ namespace melnotia
         public static OleDbConnection doCreateConnDbAccess(string strDbDatei, myEnumProvider provider)
         {
             OleDbConnection objNodeCon = null;
-            string strConnOledb4 = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=";
-            string strConnOledb12 = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=";
+            string strConnOledb12 = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=";
+            string strConnOledb4 = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=";
             string strPWD = @"; Jet OlEDB:Database Password=";
             string strRefPwd = "<db-password>";
             string strCon = string.Empty;
@@ -39,13 +39,12 @@ namespace melnotia
                 switch (provider)
                 {
                     case myEnumProvider.ole_db_4:
-                        strCon = strConnOledb12 + strDbDatei + strPWD + strRefPwd;
+                        strCon = strConnOledb4 + strDbDatei + strPWD + strRefPwd;
                         break;
                     case myEnumProvider.ole_db_12:
                         // The ole_db_4 case builds the Jet 4.0 string and appends the password;
-                        // ole_db_12 builds the ACE 12.0 string without one, so the variable names
-                        // do not match the provider they hold.
-                        strCon = strConnOledb4 + strDbDatei;
+                        // ole_db_12 builds the ACE 12.0 string without one.
+                        strCon = strConnOledb12 + strDbDatei;
                         break;
 				default:
 					throw new Exception("Fehler beim Connect-String ermitteln für " + strDbDatei);
