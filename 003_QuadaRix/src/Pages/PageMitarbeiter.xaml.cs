@@ -630,10 +630,10 @@ namespace QuadaRix.Pages {
             Class_Sql_Mitarbeiter.s_satz mitarbeiter_neu = new Class_Sql_Mitarbeiter.s_satz();
 
             if (sender != null) {
-                DataGrid comboBox = (sender as DataGrid);
-                if (comboBox != null && comboBox.SelectedItems != null && comboBox.SelectedItems.Count == 1) {
+                DataGrid dataGrid = (sender as DataGrid);
+                if (dataGrid != null && dataGrid.SelectedItems != null && dataGrid.SelectedItems.Count == 1) {
 
-                    DataRowView dr = (DataRowView)comboBox.SelectedItem;
+                    DataRowView dr = (DataRowView)dataGrid.SelectedItem;
 
                     try {
                         // The key is read through the enum index of the MaNr column. If conversion
