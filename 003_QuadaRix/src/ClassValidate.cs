@@ -463,7 +463,7 @@ namespace QuadaRix {
     }
 
     /// <summary>
-    /// DataContext der Seite PageFuncGruppen_; die Seite bindet keine Eingabefelder, daher gibt es nichts zu prüfen.
+    /// DataContext der Seite PageFuncGruppen; die Seite bindet keine Eingabefelder, daher gibt es nichts zu prüfen.
     /// </summary>
     public class ValidateGruppe {
     }
