@@ -325,11 +325,7 @@ namespace QuadaRix.Pages
             }
             // The selected item is read directly, so a row that is not generated, for example
             // one scrolled out of view, still yields its data.
-            DataRowView drv = datagrid.SelectedItem as DataRowView;
-            if (drv == null)
-            {
-                return;
-            }
+            DataRowView drv = (DataRowView)datagrid.SelectedItem;
 
             try
             {
