@@ -601,7 +601,14 @@ namespace QuadaRix.db
             oleCmd.Transaction = trans;
             try
             {
-                strMaximum = oleCmd.ExecuteScalar().ToString();
+                object oMaximum = oleCmd.ExecuteScalar();
+                // MAX over an empty table yields DBNull: the table is filled for the first time.
+                if (Convert.IsDBNull(oMaximum))
+                {
+                    ClassStaticMsg.doMessage("SQL-Tabelle wird zum 1. Mal befüllt", "Hinweis");
+                    return "1";
+                }
+                strMaximum = oMaximum.ToString();
             }
             catch (Exception )
             {
