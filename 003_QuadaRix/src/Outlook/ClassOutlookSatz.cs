@@ -39,10 +39,7 @@ namespace QuadaRix.Outlook
             set
             {
                 kdNr = value;
-                // The name raised here and in every other setter is the backing field's spelling,
-                // with a lower-case first letter, not the property's name. Handlers that match on
-                // the name must use this form.
-                Changed("kdNr");
+                Changed("KdNr");
             }
         }
 
@@ -55,7 +52,7 @@ namespace QuadaRix.Outlook
             set
             {
                 homeTelephoneNumber = value;
-                Changed("homeTelephoneNumber");
+                Changed("HomeTelephoneNumber");
             }
         }
 
@@ -68,7 +65,7 @@ namespace QuadaRix.Outlook
             set
             {
                 homeAddressPostalCode = value;
-                Changed("homeAddressPostalCode");
+                Changed("HomeAddressPostalCode");
             }
         }
 
@@ -81,7 +78,7 @@ namespace QuadaRix.Outlook
             set
             {
                 homeAddressStreet = value;
-                Changed("homeAddressStreet");
+                Changed("HomeAddressStreet");
             }
         }
 
@@ -94,7 +91,7 @@ namespace QuadaRix.Outlook
             set
             {
                 homeAddressCity = value;
-                Changed("homeAddressCity");
+                Changed("HomeAddressCity");
             }
         }
 
@@ -107,7 +104,7 @@ namespace QuadaRix.Outlook
             set
             {
                 businessTelephoneNumber = value;
-                Changed("businessTelephoneNumber");
+                Changed("BusinessTelephoneNumber");
             }
         }
 
@@ -120,7 +117,7 @@ namespace QuadaRix.Outlook
             set
             {
                 businessAddressPostalCode = value;
-                Changed("businessAddressPostalCode");
+                Changed("BusinessAddressPostalCode");
             }
         }
 
@@ -133,7 +130,7 @@ namespace QuadaRix.Outlook
             set
             {
                 businessAddressStreet = value;
-                Changed("businessAddressStreet");
+                Changed("BusinessAddressStreet");
             }
         }
 
@@ -146,7 +143,7 @@ namespace QuadaRix.Outlook
             set
             {
                 businessAddressCity = value;
-                Changed("businessAddressCity");
+                Changed("BusinessAddressCity");
             }
          }
 
@@ -159,7 +156,7 @@ namespace QuadaRix.Outlook
             set
             {
                 companyName = value;
-                Changed("companyName");
+                Changed("CompanyName");
             }
         }
 
@@ -172,7 +169,7 @@ namespace QuadaRix.Outlook
             set
             {
                 firstName = value;
-                Changed("firstName");
+                Changed("FirstName");
             }
         }
 
@@ -185,7 +182,7 @@ namespace QuadaRix.Outlook
             set
             {
                 middleName = value;
-                Changed("middleName");
+                Changed("MiddleName");
             }
         }
 
@@ -198,7 +195,7 @@ namespace QuadaRix.Outlook
             set
             {
                 lastName = value;
-                Changed("lastName");
+                Changed("LastName");
             }
         }
 
