@@ -42,13 +42,13 @@ namespace QuadaRix.Allgemein
 
         }
         private DataGridRow myGetGridRow(int index) {
-            // ContainerFromIndex returns null for rows not yet generated. The retry below can
-            // still return null.
+            // ContainerFromIndex returns null for rows not yet generated; the row is scrolled into
+            // view and the layout updated, so that the retry below finds its container.
             DataGridRow row = (DataGridRow)dataGrid.ItemContainerGenerator.ContainerFromIndex(index);
             if(row == null) {
                 // May be virtualized, bring into view and try again.
-                dataGrid.UpdateLayout();
                 dataGrid.ScrollIntoView(dataGrid.Items[index]);
+                dataGrid.UpdateLayout();
                 row = (DataGridRow)dataGrid.ItemContainerGenerator.ContainerFromIndex(index);
             }
             return row;
