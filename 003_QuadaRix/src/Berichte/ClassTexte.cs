@@ -590,6 +590,14 @@ namespace QuadaRix.Berichte
                         hdr.iCol = 450;
                         hdr.iRow = 25;
                         break;
+                    case 5:
+                        hdr.iCol = 500;
+                        hdr.iRow = 25;
+                        break;
+                    case 6:
+                        hdr.iCol = 550;
+                        hdr.iRow = 25;
+                        break;
                 }
                 sHdr_Bericht.shdr_list.Add(hdr);
                 iHdrColCount++;
